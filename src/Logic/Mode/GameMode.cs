@@ -1,0 +1,13 @@
+namespace MotorHeat.Logic.Mode
+{
+    /// <summary>
+    /// Represents a game mode
+    /// </summary>
+    public enum GameMode
+    {
+        /// <summary>
+        /// Only one mode exists.
+        /// </summary>
+        Sprint
+    }
+}

@@ -1,0 +1,197 @@
+using System;
+using System.Collections;
+using Barrage;
+using MotorHeat.Logic.Entities;
+using MotorHeat.Logic.Stage;
+using System.Collections.Generic;
+using Barrage.GameUtils.Awards;
+
+namespace MotorHeat.Logic.Mode.Sprint
+{
+    class SprintScoreManager : ScoreManager
+    {
+        public delegate void ScoreChangedHandler(uint score);
+
+        public event ScoreChangedHandler OnScoreChanged;
+
+        public float Multiplier
+        {
+            get { return stage.PlayerCar.Multiplier; }
+        }
+
+        private long score = 0;
+
+        /// <summary>
+        /// One flag per bonus type, indexed by BonusType, so BonusType values must stay in 0..4 or
+        /// the indexer throws.
+        /// </summary>
+        private BitArray bitArray = new BitArray(5);
+
+        private uint crashCount = 0;
+
+        /// <summary>
+        /// Times of recent crashes, used to spot three crashes within a 30 second window.
+        /// </summary>
+        private Queue<long> crashes = new Queue<long>(5);
+
+        private uint expertCount = 0;
+
+        public SprintScoreManager(Stage.Stage stage, SprintGameConfig config)
+            : base(stage)
+        {
+            stage.OnTrafficPassed += OnTrafficPassed;
+            stage.OnLevelPassed += OnLevelPassed;
+            stage.OnExtraScore += OnExtraScore;
+            stage.OnCarCrash += OnCarCrash;
+            stage.OnBonus += OnBonus;
+        }
+
+        private void OnBonus(Stage.Stage s, Bonus b)
+        {
+            AwardManager.Instance.IncAwardProgress(stage.PlayerCar.Owner, "buffed_up");
+
+            // Flags never reset during a run, so bonus_candy unlocks once every bonus type has
+            // been collected at least once.
+            bitArray[(int)b.BonusType] = true;
+
+            bool unlock = true;
+            foreach (bool bit in bitArray)
+                if (!bit)
+                {
+                    unlock = false;
+                    break;
+                }
+            if (unlock)
+                AwardManager.Instance.UnlockAward(stage.PlayerCar.Owner, "bonus_candy");
+        }
+
+        private void OnCarCrash(Stage.Stage s, Traffic t)
+        {
+            crashes.Enqueue(stage.Timer.TotalTime);
+            // Drops crashes older than 30 seconds (30 * 1000 ms). The queue is never empty here
+            // because the current crash was just enqueued. Example: crashes at 10s, 25s and 38s
+            // stay at 38s, giving three, so bad_day unlocks.
+            while (crashes.Peek() < stage.Timer.TotalTime - 30 * 1000)
+                crashes.Dequeue();
+            if (crashes.Count >= 3)
+                AwardManager.Instance.UnlockAward(stage.PlayerCar.Owner, "bad_day");
+            crashCount++;
+            AwardManager.Instance.IncAwardProgress(stage.PlayerCar.Owner, "all_risks_insurance");
+            if (t.ChangeLanes)
+                AwardManager.Instance.IncAwardProgress(stage.PlayerCar.Owner, "they_do_it_on_purpose");
+        }
+
+        private void OnLevelPassed(Stage.Stage s)
+        {
+            // Bonus is remaining time times the level multiplier, so clearing a level with more
+            // time left pays more.
+            uint extraScore = (uint)((stage.TrafficManager.RemainingTime * 1.0f) * GameGlobals.Score_LevelMultiplier(stage.TrafficManager.CurrentLevel));
+            score += extraScore;
+            Invoke(extraScore);
+
+            // Level checks are exclusive, so each award below is tested only when its own level is
+            // cleared.
+            if (stage.TrafficManager.CurrentLevel == 5)
+            {
+                if (!stage.PlayerCar.UsedBoost)
+                    AwardManager.Instance.UnlockAward(stage.PlayerCar.Owner, "booring");
+            }
+            else if (stage.TrafficManager.CurrentLevel == 6)
+                AwardManager.Instance.UnlockAward(stage.PlayerCar.Owner, "starting_up");
+            else if (stage.TrafficManager.CurrentLevel == 10)
+            {
+                if (score >= 3000000)
+                    AwardManager.Instance.UnlockAward(stage.PlayerCar.Owner, "score_o_matic");
+                if (crashCount == 0)
+                    AwardManager.Instance.UnlockAward(stage.PlayerCar.Owner, "flawless");
+            }
+            else if (stage.TrafficManager.CurrentLevel == 11)
+                AwardManager.Instance.UnlockAward(stage.PlayerCar.Owner, "midnighter");
+            else if (stage.TrafficManager.CurrentLevel == 15)
+            {
+                // natural needs the opposite of bonus_candy: no bonus of any type collected by
+                // level 15.
+                bool unlock = true;
+                foreach (bool bit in bitArray)
+                    if (bit)
+                    {
+                        unlock = false;
+                        break;
+                    }
+                if (unlock)
+                    AwardManager.Instance.UnlockAward(stage.PlayerCar.Owner, "natural");
+                // 8 * 60 * 1000 is eight minutes in milliseconds.
+                if (stage.Timer.TotalTime <= 8 * 60 * 1000)
+                    AwardManager.Instance.UnlockAward(stage.PlayerCar.Owner, "heated");
+            }
+            else if (stage.TrafficManager.CurrentLevel == 21)
+                AwardManager.Instance.UnlockAward(stage.PlayerCar.Owner, "gifted");
+        }
+
+        public override long CurrentScore
+        {
+            get { return score; }
+        }
+
+        public void OnExtraScore(Stage.Stage s, uint extraScore)
+        {
+            score += extraScore;
+
+            Invoke(extraScore);
+        }
+
+        public void OnTrafficPassed(Stage.Stage s, Traffic t, bool valid)
+        {
+            // Passes reported as not valid give no points, no time and no award progress.
+            if (!valid)
+                return;
+
+            // Lateral gap to the passed car in road units. Over 1 is a plain pass, over 0.75 a
+            // close pass, and anything nearer is an expert pass that also adds time.
+            float lane = Math.Abs(s.PlayerCar.RoadPosition.X - t.RoadPosition.X);
+            uint extraScore = 0;
+            uint extraTime = 0;
+
+            if (lane > 1)
+            {
+                extraScore = 100;
+            }
+            else if (lane > .75f)
+            {
+                extraScore = 500;
+                AwardManager.Instance.IncAwardProgress(stage.PlayerCar.Owner, "skilled_driver");
+            }
+            else
+            {
+                expertCount++;
+                // Checked for exactly 100, so ace_driver unlock is attempted once per run.
+                if (expertCount == 100)
+                    AwardManager.Instance.UnlockAward(stage.PlayerCar.Owner, "ace_driver");
+                extraScore = 2000;
+                extraTime = 500;
+                AwardManager.Instance.IncAwardProgress(stage.PlayerCar.Owner, "expert_driver");
+            }
+
+            // Example: an expert pass of 2000 at multiplier 1.5 and level multiplier 2 gives 6000.
+            // The cast to uint drops any fraction.
+            extraScore = (uint)(Multiplier * (float)extraScore * GameGlobals.Score_LevelMultiplier(stage.TrafficManager.CurrentLevel));
+
+            // Called even when extraTime is 0.
+            stage.TrafficManager.AddExtraTime(extraTime);
+            score += extraScore;
+
+            Invoke(extraScore);
+
+            AwardManager.Instance.IncAwardProgress(stage.PlayerCar.Owner, "hello_willamette");
+        }
+
+        protected void Invoke(uint score)
+        {
+            // Every score gain, not only passes, feeds billion_dollar_driver progress by its
+            // amount.
+            AwardManager.Instance.IncAwardProgress(stage.PlayerCar.Owner, "billion_dollar_driver", score);
+            if (OnScoreChanged != null)
+                OnScoreChanged(score);
+        }
+    }
+}

@@ -1,0 +1,86 @@
+using System;
+using Microsoft.Xna.Framework;
+using Barrage;
+using Barrage.Elements;
+using Barrage.Meshes;
+using Barrage.Language;
+using Barrage.GameUtils.Template;
+using Barrage.Global;
+using Barrage.Textures;
+using Barrage.Elements.Cameras;
+using Barrage.Meshes.Text;
+using Barrage.GameUtils.Scores;
+
+
+namespace MotorHeat.Template.Controls
+{
+    class ScoreNotifierItem : Node
+    {
+        private ScoreNotifier notifier;
+        private TextMesh text, text2;
+        private Item textItem;
+        protected Sized2DRectangleMesh bRectangle;
+
+        private int lastTotalCount = -1, lastPosition = -1;
+
+        public ScoreNotifierItem(ScoreNotifier notifier)
+        {
+            this.notifier = notifier;
+
+            bRectangle = new Sized2DRectangleMesh(new Vector2(275, 64), TextureManager.Textures["GUI/Menu_SelectedItem"]);
+
+            Item item = new Item(bRectangle);
+            item.Motion.Translation = new Vector3(0, -5, 0);
+            // Each notifier gets a small random tilt of up to 0.1 radians either way.
+            item.Motion.Rotation = Quaternion.CreateFromAxisAngle(Vector3.UnitZ, GameMath.Random.NextFloat(-0.1f, 0.1f));
+            addElement(item);
+
+            textItem = new Item();
+
+            text = new TextMesh(GameTemplate.TitleFont, new TextDrawProperties(0.6f, new Vector2(0, 0), HorizontalAlignment.Center), 40);
+            textItem.addMesh(text);
+
+            addElement(textItem);
+
+            Item text2Item = new Item();
+            text2 = new TextMesh(GameTemplate.StandardFont, new TextDrawProperties(0.65f, new Vector2(0, -40), HorizontalAlignment.Center), 40);
+            text2Item.addMesh(text2);
+
+            addElement(text2Item);
+
+            motion.Translation = new Vector3(Camera2D.PseudoBackBufferWidth * 0.3f, -Camera2D.PseudoBackBufferHeight * 0.325f, 0);
+        }
+
+        protected override void DoUpdate()
+        {
+            int pos;
+            // A null highscore means the player has no ranked entry, and the "not ranked yet" text
+            // is shown instead.
+            Highscore hs = notifier.CurrentPosition(out pos);
+            int total = notifier.TotalCount;
+            // In trial mode the total line keeps whatever text it last held.
+            if (Microsoft.Xna.Framework.GamerServices.Guide.IsTrialMode) text.Text = "TRIAL_MODE".Translate();
+            else if (hs != null)
+            {
+                if (lastPosition != pos)
+                {
+                    lastPosition = pos;
+                    // pos is zero-based, so it is shown as pos + 1.
+                    text.Text = string.Format(LanguageManager.Texts["RANKING_{0}"], GameMath.IntToString(pos + 1, "#,0"));
+                }
+                if (lastTotalCount != total)
+                {
+                    lastTotalCount = total;
+                    text2.Text = string.Format(LanguageManager.Texts["OUT_OF_{0}"], GameMath.IntToString(total, "#,0"));
+                }
+            }
+            else
+            {
+                text.Text = LanguageManager.Texts["NOT_RANKED_YET"];
+                text2.Text = "";
+            }
+
+            base.DoUpdate();
+        }
+    }
+}
