@@ -36,6 +36,7 @@ namespace MotorHeat.Config
         const string HIGHSCORES_WARNING_SHOWN = "high_scores_warning";
         const string METRICAL_UNITS = "metrical_units";
         const string VIBRATION_ENABLED = "vibration_enabled";
+        const string GRAPHICS = "GRAPHICS";
 
         /// <summary>
         /// Multiply metres by this to get miles; 1000 m is about 0.62 miles.
@@ -53,6 +54,20 @@ namespace MotorHeat.Config
         private static bool highScoresWarningShown;
         private static bool metricalUnits;
         private static bool vibrationEnabled;
+
+        /// <summary>
+        /// Screen settings; the defaults are those of the engine that Program builds.
+        /// </summary>
+        public class GraphicsSettings
+        {
+            public int ScreenWidth = 1280;
+            public int ScreenHeight = 720;
+            public bool Fullscreen = true;
+            public bool VSync = true;
+            public bool Antialiasing = false;
+        }
+
+        public static GraphicsSettings Graphics = new GraphicsSettings();
 
         #endregion
 
@@ -111,6 +126,7 @@ namespace MotorHeat.Config
             // Compared with upper-case "EN" while the ISO name is normally lower case.
             GameConfig.metricalUnits = CultureInfo.CurrentCulture.TwoLetterISOLanguageName == "EN";
             GameConfig.vibrationEnabled = true;
+            GameConfig.Graphics = new GraphicsSettings();
             // All the default values that can be loaded run here
             CarColors.LoadDefaults();
         }
@@ -238,6 +254,9 @@ namespace MotorHeat.Config
 					case COLOR:
 						LoadColor(node);
 						break;
+					case GRAPHICS:
+						LoadGraphics(node);
+						break;
 				}
             }
         }
@@ -249,6 +268,7 @@ namespace MotorHeat.Config
 			xd.AppendChild(xn);
 			SaveSettings(xd, xn);
 			SaveColorSettings(xd, xn);
+			SaveGraphics(xd, xn);
 		}
 
 		#endregion
@@ -266,6 +286,26 @@ namespace MotorHeat.Config
             vibrationEnabled = XmlHelper.ParseXMLBoolAttribute(xn, VIBRATION_ENABLED, vibrationEnabled);
 		}
 
+
+		private static void LoadGraphics(XmlNode xn)
+		{
+			Graphics.ScreenWidth = (int)XmlHelper.ParseXMLFloatAttribute(xn, "width", Graphics.ScreenWidth);
+			Graphics.ScreenHeight = (int)XmlHelper.ParseXMLFloatAttribute(xn, "height", Graphics.ScreenHeight);
+			Graphics.Fullscreen = XmlHelper.ParseXMLBoolAttribute(xn, "fullscreen", Graphics.Fullscreen);
+			Graphics.VSync = XmlHelper.ParseXMLBoolAttribute(xn, "vsync", Graphics.VSync);
+			Graphics.Antialiasing = XmlHelper.ParseXMLBoolAttribute(xn, "antialiasing", Graphics.Antialiasing);
+		}
+
+		private static void SaveGraphics(XmlDocument xd, XmlNode xn)
+		{
+			XmlNode child = xd.CreateElement(GRAPHICS);
+			XmlHelper.SetXMLAttribute(child, "width", Graphics.ScreenWidth.ToString(CultureInfo.InvariantCulture), xd);
+			XmlHelper.SetXMLAttribute(child, "height", Graphics.ScreenHeight.ToString(CultureInfo.InvariantCulture), xd);
+			XmlHelper.SetXMLAttribute(child, "fullscreen", XmlHelper.GetBoolValue(Graphics.Fullscreen), xd);
+			XmlHelper.SetXMLAttribute(child, "vsync", XmlHelper.GetBoolValue(Graphics.VSync), xd);
+			XmlHelper.SetXMLAttribute(child, "antialiasing", XmlHelper.GetBoolValue(Graphics.Antialiasing), xd);
+			xn.AppendChild(child);
+		}
 
 		private static void LoadColor(XmlNode xn)
 		{

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using XNAColor = Microsoft.Xna.Framework.Graphics.Color;
+using TextureCube = Microsoft.Xna.Framework.Graphics.TextureCube;
 using Barrage.Elements;
 using Microsoft.Xna.Framework;
 using Barrage.Shaders;

@@ -6,7 +6,7 @@ using Barrage.Global.Vertex;
 using Barrage.Textures;
 using Barrage.Shaders;
 using Microsoft.Xna.Framework.Graphics;
-using MotorHeat.Logic.Stage.Road;
+using static MotorHeat.Logic.Stage.Road;
 using Barrage;
 using MotorHeat.Logic.Stage;
 

@@ -8,7 +8,7 @@ using Barrage.Resources;
 using Barrage.Shaders;
 using Barrage.Textures;
 using MotorHeat.Logic.Stage;
-using MotorHeat.Logic.Stage.Road;
+using static MotorHeat.Logic.Stage.Road;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Global = Barrage.Global;

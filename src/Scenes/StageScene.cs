@@ -37,6 +37,7 @@ using MotorHeat.Logic.Stage.Car;
 using MotorHeat.Logic.Stage;
 using MotorHeat.Logic.Store;
 using MotorHeat.Items.Menu;
+using SceneryItem = MotorHeat.Items.Game.SceneryItem;
 
 namespace MotorHeat.Scenes
 {

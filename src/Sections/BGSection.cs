@@ -44,7 +44,7 @@ namespace MotorHeat.Sections
     /// Base for menu sections that draw the shared animated race background, cube-mapped and
     /// bloomed, behind the GUI.
     /// </summary>
-    abstract class BGSection : AwardsSection
+    abstract class BGSection : Barrage.GameUtils.Sections.GUISection
     {
         BGScene bgScene;
         CubeMapRenderProcess cubeMap;

@@ -22,7 +22,7 @@ namespace MotorHeat.Sections
 
         public override int Id
         {
-            get { return (int)StageType.GameInstructions; }
+            get { return GameSectionsId.GameInstructions; }
         }
 
         public GameInstructionsSection()
@@ -83,7 +83,7 @@ namespace MotorHeat.Sections
         {
             // Only requests the section change; the switch itself happens later in the engine
             // loop.
-            Engine.Game.NextGameSectionId = (int)StageType.MainMenu;
+            Engine.Game.NextGameSectionId = GameSectionsId.MainMenu;
         }
 
         public override void MainLoop()

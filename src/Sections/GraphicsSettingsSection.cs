@@ -1,11 +1,12 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Quasar.GameUtils.Game;
-using Quasar.GameUtils.Player;
-using Quasar.GameUtils.Sections;
-using Quasar.GUI.Controls;
-using Quasar.GUI.Controls.GroupControls;
+using Microsoft.Xna.Framework.GamerServices;
+using Barrage.GameUtils.Game;
+using Barrage.GameUtils.Player;
+using Barrage.GameUtils.Sections;
+using Barrage.GUI.Controls;
+using Barrage.GUI.Controls.GroupControls;
 
 
 namespace MotorHeat.Sections
@@ -20,7 +21,7 @@ namespace MotorHeat.Sections
         const string VSyncSelector = MainGroup + "/" + "VSync";
         const string AntialiasSelector = MainGroup + "/" + "Antialias";
         const string FullscreenSelector = MainGroup + "/" + "Fullscreen";
-        public GraphicsSettingsSection() : base((int)Quasar.GameUtils.Game.GameSectionId.SETTINGS_GRAPHICS_3D_SECTION, "Graphics")
+        public GraphicsSettingsSection() : base((int)Barrage.GameUtils.Game.GameSectionId.SETTINGS_GRAPHICS_3D_SECTION, "Graphics")
 		{
             FillResolutions();
             FillFullscreen();
@@ -39,8 +40,8 @@ namespace MotorHeat.Sections
             // Any interaction on a selector also leaves the screen through OnCancel, applying the
             // current choices.
             vsyncSelector.OnInteraction += OnCancel;
-            vsyncSelector.addOption(0, Quasar.Language.LanguageManager.Texts["OFF"]);
-            vsyncSelector.addOption(1, Quasar.Language.LanguageManager.Texts["ON"]);
+            vsyncSelector.addOption(0, Barrage.Language.LanguageManager.Texts["OFF"]);
+            vsyncSelector.addOption(1, Barrage.Language.LanguageManager.Texts["ON"]);
 
             vsyncSelector.CurrentOption = (Config.GameConfig.Graphics.VSync ? 1 : 0);
         }
@@ -49,8 +50,8 @@ namespace MotorHeat.Sections
         {
             Selector antialiasSelector = this.Layout.GetControl(AntialiasSelector) as Selector;
             antialiasSelector.OnInteraction += OnCancel;
-            antialiasSelector.addOption(0, Quasar.Language.LanguageManager.Texts["OFF"]);
-            antialiasSelector.addOption(1, Quasar.Language.LanguageManager.Texts["ON"]);
+            antialiasSelector.addOption(0, Barrage.Language.LanguageManager.Texts["OFF"]);
+            antialiasSelector.addOption(1, Barrage.Language.LanguageManager.Texts["ON"]);
 
             antialiasSelector.CurrentOption = (Config.GameConfig.Graphics.Antialiasing ? 1 : 0);
         }
@@ -59,8 +60,8 @@ namespace MotorHeat.Sections
         {
             Selector fullscreenSelector = this.Layout.GetControl(FullscreenSelector) as Selector;
             fullscreenSelector.OnInteraction += OnCancel;
-            fullscreenSelector.addOption(0, Quasar.Language.LanguageManager.Texts["OFF"]);
-            fullscreenSelector.addOption(1, Quasar.Language.LanguageManager.Texts["ON"]);
+            fullscreenSelector.addOption(0, Barrage.Language.LanguageManager.Texts["OFF"]);
+            fullscreenSelector.addOption(1, Barrage.Language.LanguageManager.Texts["ON"]);
 
             fullscreenSelector.CurrentOption = (Config.GameConfig.Graphics.Fullscreen ? 1 : 0);
         }
@@ -87,7 +88,7 @@ namespace MotorHeat.Sections
             }
         }
 
-        private void OnCancel(Quasar.GUI.Controls.GroupControls.Button buttonPressed, PlayerIndex whoPressed)
+        private void OnCancel(Barrage.GUI.Controls.GroupControls.Button buttonPressed, PlayerIndex whoPressed)
         {
             this.GoBack();
         }
@@ -97,7 +98,7 @@ namespace MotorHeat.Sections
             this.GoBack();
             return true;
         }
-        private bool OnCancel(Quasar.GUI.Layout layout, PlayerIndex whoPressed)
+        private bool OnCancel(Barrage.GUI.Layout layout, PlayerIndex whoPressed)
         {
             this.GoBack();
             return true;
@@ -172,16 +173,16 @@ namespace MotorHeat.Sections
             // Changed settings show a restart notice first; the main menu is set only after the
             // dialog is answered.
             if (this.Apply())
-                Layout.ShowDialog(Quasar.Language.LanguageExtender.Translate("WARNING"),
-                    Quasar.Language.LanguageExtender.Translate("GRAPHICS_RESTART_MESSAGE"),
-                    Quasar.GUI.DialogOptions.Ok, OnGraphicsMessage);
+                Layout.ShowDialog(Barrage.Language.LanguageExtender.Translate("WARNING"),
+                    Barrage.Language.LanguageExtender.Translate("GRAPHICS_RESTART_MESSAGE"),
+                    Barrage.GUI.DialogOptions.Ok, OnGraphicsMessage);
             else
-                ((BaseGame)Quasar.Global.Engine.Game).NextGameSectionId = (int)GameSectionId.MAIN_MENU_3D_SECTION;
+                ((BaseGame)Barrage.Global.Engine.Game).NextGameSectionId = (int)GameSectionId.MAIN_MENU_3D_SECTION;
         }
 
-        private void OnGraphicsMessage(Quasar.GUI.DialogResult result, PlayerIndex whoPressed)
+        private void OnGraphicsMessage(Barrage.GUI.DialogResult result, PlayerIndex whoPressed)
         {
-            ((BaseGame)Quasar.Global.Engine.Game).NextGameSectionId = (int)GameSectionId.MAIN_MENU_3D_SECTION;
+            ((BaseGame)Barrage.Global.Engine.Game).NextGameSectionId = (int)GameSectionId.MAIN_MENU_3D_SECTION;
         }
 
         public override void MainLoop()

@@ -37,7 +37,7 @@ namespace MotorHeat.Sections
         private const string UnlockButton = "MainMenuGroup/Unlock";
         private const string ExitButton = "MainMenuGroup/Exit";
 
-        public override int Id { get { return Sections.MainMenu; } }
+        public override int Id { get { return GameSectionsId.MainMenu; } }
         private bool purchaseButtonRemoved = false;
 
 
@@ -99,12 +99,12 @@ namespace MotorHeat.Sections
         private void SettingsButtonClick(Barrage.GUI.Controls.GroupControls.Button button, PlayerIndex whoPressed)
         {
             Controls.SetIndex(whoPressed);
-            Engine.Game.NextGameSectionId = Sections.Settings;
+            Engine.Game.NextGameSectionId = GameSectionsId.Settings;
         }
         private void ExtrasButtonClick(Barrage.GUI.Controls.GroupControls.Button button, PlayerIndex whoPressed)
         {
             Controls.SetIndex(whoPressed);
-            Engine.Game.NextGameSectionId = Sections.ExtrasMenu;
+            Engine.Game.NextGameSectionId = GameSectionsId.Extras;
         }
         private void OnExitDialog(DialogResult result, PlayerIndex whoPressed)
         {
@@ -119,7 +119,7 @@ namespace MotorHeat.Sections
             // Read back from the manager's current config, so input focus follows whatever player
             // index that config holds.
             Controls.SetIndex(MotorHeat.Logic.Mode.GameManager.CurrentConfig.PlayerIndex);
-            Engine.Game.NextGameSectionId = Sections.StageMap;
+            Engine.Game.NextGameSectionId = GameSectionsId.LoadSection;
         }
         private void CustomizeButtonClick(Barrage.GUI.Controls.GroupControls.Button button, PlayerIndex whoPressed)
         {

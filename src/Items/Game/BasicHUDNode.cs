@@ -14,6 +14,7 @@ using Barrage;
 using MotorHeat.Logic.Car;
 using Microsoft.Xna.Framework.GamerServices;
 using MotorHeat.Config;
+using GameConfig = MotorHeat.Config.GameConfig;
 using MotorHeat.Template;
 using Microsoft.Xna.Framework.Audio;
 using MotorHeat.Logic.Mode;

@@ -5,7 +5,7 @@ using Microsoft.Xna.Framework;
 using MotorHeat.Config;
 using Barrage.Elements;
 using Barrage.Global.Timer;
-using MotorHeat.Logic.CarColors;
+using static MotorHeat.Logic.CarColors;
 using Microsoft.Xna.Framework.Content;
 using Barrage.Global;
 using MotorHeat.Logic.Stage;

@@ -3,7 +3,7 @@ using Microsoft.Xna.Framework;
 using Barrage.Elements;
 using Barrage.Global;
 using MotorHeat.Logic.Entities;
-using MotorHeat.Logic.Stage.Road;
+using static MotorHeat.Logic.Stage.Road;
 using MotorHeat.Logic.Stage;
 
 namespace MotorHeat.Items.Game

@@ -117,7 +117,7 @@ namespace MotorHeat.Items.Game
                 
                 Vector4 p1 = hudCamera.UnprojectPoint(posProj);
 
-                if (Math.Abs(p0.W) > 0.00001f)
+                if (Math.Abs(p1.W) > 0.00001f)
                 {
                     Vector3 posNorm = new Vector3(p1.X, p1.Y, p1.Z);
                     posNorm /= p1.W;

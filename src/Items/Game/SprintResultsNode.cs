@@ -18,6 +18,7 @@ using Barrage.GameUtils.Meshes;
 using Barrage.Audios;
 using Barrage.Input;
 using MotorHeat.Config;
+using GameConfig = MotorHeat.Config.GameConfig;
 using MotorHeat.Scenes;
 using MotorHeat.Scores;
 

@@ -33,13 +33,10 @@ namespace MotorHeat.Items.Menu
 
                 if (lastPattern != currentPattern)
                 {
-                    // lastPattern is updated on the first mesh, so only that mesh gets a new
-                    // texture on a pattern change; the other meshes keep theirs.
-                    lastPattern = currentPattern;
-
                     mesh.FirstMaterial.Textures[3] = TextureManager.Textures["Patterns/" + CarPatterns.GetPattern(currentPattern)];
                 }
             }
+            lastPattern = CarColors.ColorConfig.pattern;
 
             base.DoUpdate();
         }

@@ -1,7 +1,7 @@
 using System;
 using MotorHeat.Logic.Stage;
 using Microsoft.Xna.Framework;
-using MotorHeat.Logic.Stage.Road;
+using static MotorHeat.Logic.Stage.Road;
 
 using Barrage.Global;
 

@@ -167,7 +167,7 @@ namespace MotorHeat.Logic.Entities
             this.multiplier = 1;
             this.distanceAlive = 0;
             // Backdating the start by the full duration ends any active extra multiplier at once.
-            this.extraMultiplierStart = -MotorHeat.Logic.Stage.Stage.ExtraMultiplierDuration;
+            this.extraMultiplierStart = -GameGlobals.ExtraMultiplierDuration;
             if (MotorHeat.Config.GameConfig.VibrationEnabled)
                 Gamepad.Instance(owner).vibrateFor(0.6f, 0.6f, 800); // A bad bump
         }
@@ -252,14 +252,14 @@ namespace MotorHeat.Logic.Entities
         /// <summary>
         /// Backdated so no invincibility is active at the start.
         /// </summary>
-        private long invincibleStart = -MotorHeat.Logic.Stage.Stage.BlockDuration;
+        private long invincibleStart = -GameGlobals.InvincibilityDuration;
         public bool InvulnerabilityDueToCrash { get { return invulnerabilityDueToCrash; } }
         private bool invulnerabilityDueToCrash;
         public bool IsInvincible
         {
             get
             {
-                return this.invincibleStart + (this.invulnerabilityDueToCrash ? MotorHeat.Logic.Stage.Stage.BlockDurationNoDanger : MotorHeat.Logic.Stage.Stage.BlockDuration) >
+                return this.invincibleStart + (this.invulnerabilityDueToCrash ? GameGlobals.CrashInvincibilityDuration : GameGlobals.InvincibilityDuration) >
                     this.Stage.Timer.TotalTime;
             }
         }
@@ -268,7 +268,7 @@ namespace MotorHeat.Logic.Entities
             get 
             {
                 return this.invincibleStart +
-                    (this.invulnerabilityDueToCrash ? MotorHeat.Logic.Stage.Stage.BlockDurationNoDanger : MotorHeat.Logic.Stage.Stage.BlockDuration) -
+                    (this.invulnerabilityDueToCrash ? GameGlobals.CrashInvincibilityDuration : GameGlobals.InvincibilityDuration) -
                     this.Stage.Timer.TotalTime;
             }
         }
@@ -276,14 +276,14 @@ namespace MotorHeat.Logic.Entities
         {
             get
             {
-                return extraMultiplierStart + MotorHeat.Logic.Stage.Stage.ExtraMultiplierDuration > this.Stage.Timer.TotalTime;
+                return extraMultiplierStart + GameGlobals.ExtraMultiplierDuration > this.Stage.Timer.TotalTime;
             }
         }
         public long ExtraMultiplierTimeLeft
         {
             get
             {
-                return extraMultiplierStart + MotorHeat.Logic.Stage.Stage.ExtraMultiplierDuration - this.Stage.Timer.TotalTime;
+                return extraMultiplierStart + GameGlobals.ExtraMultiplierDuration - this.Stage.Timer.TotalTime;
             }
         }
         
@@ -292,7 +292,7 @@ namespace MotorHeat.Logic.Entities
             this.invulnerabilityDueToCrash = dueToCrash;
             this.invincibleStart = this.Stage.Timer.TotalTime;
         }
-        private long extraMultiplierStart = -MotorHeat.Logic.Stage.Stage.ExtraMultiplierDuration;
+        private long extraMultiplierStart = -GameGlobals.ExtraMultiplierDuration;
         public void SetExtraMultiplier()
         {
             this.extraMultiplierStart = this.Stage.Timer.TotalTime;

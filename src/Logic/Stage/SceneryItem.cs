@@ -5,7 +5,7 @@ using Barrage.Global;
 using Barrage.Meshes;
 using Barrage.Resources;
 using Barrage.Textures;
-using MotorHeat.Logic.Stage.Road;
+using static MotorHeat.Logic.Stage.Road;
 using Microsoft.Xna.Framework;
 using Global = Barrage.Global;
 

@@ -1,6 +1,6 @@
 using Microsoft.Xna.Framework;
 
-using MotorHeat.Logic.Stage.Road;
+using static MotorHeat.Logic.Stage.Road;
 
 namespace MotorHeat.Logic.Stage
 {
@@ -46,7 +46,7 @@ namespace MotorHeat.Logic.Stage
         /// </summary>
         public static Stage LoadStage()
         {
-            Road.Road road = Road.Road.LoadRoad();
+            Road road = Road.LoadRoad();
 
             Stage stage = new Stage(road);
 

@@ -5,7 +5,7 @@ using Barrage.Textures;
 using Barrage.Global.Touch;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Graphics;
-using MotorHeat.Logic.CarColors;
+using static MotorHeat.Logic.CarColors;
 using Barrage.GameUtils.Meshes;
 
 

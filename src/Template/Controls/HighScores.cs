@@ -24,7 +24,7 @@ namespace MotorHeat.Template.Controls
     {
         public const string Type = "HighScores";
 
-        const int EntriesPerPage = 5;
+        public const int EntriesPerPage = 5;
 
         public override String ControlType
         {

@@ -66,7 +66,7 @@ namespace MotorHeat.Template.Controls
             // There is one row per page slot, spaced 45 units apart from y = 80 downward (row 2
             // sits at y = -10). Each colour swatch sits 8 units lower than its text, so row 0's
             // swatch is at y = 72.
-            for (int i = 0; i < MenuSelectorItem.PageSize; i++)
+            for (int i = 0; i < HighScores.EntriesPerPage; i++)
             {
                 HighScoreEntry entry = new HighScoreEntry();
                 entry.score = new TextMesh(GameTemplate.StandardFont, new TextDrawProperties(1f, new Vector2(200, 80 - 45 * i), HorizontalAlignment.Right), 40);

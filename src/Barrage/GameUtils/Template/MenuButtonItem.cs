@@ -117,7 +117,7 @@ namespace Barrage.GameUtils.Template
             base.DoUpdate();
         }
 
-        public Barrage.Elements.Element Element
+        public Barrage.Element Element
         {
             get { return this; }
         }
