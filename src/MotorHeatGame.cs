@@ -1,7 +1,6 @@
 using Microsoft.Xna.Framework.GamerServices;
 using Barrage.GameUtils.Game;
 using Barrage.Scenes;
-using Barrage.GameUtils.Shapes;
 using Barrage.GUI;
 using Barrage.GameUtils.Awards;
 using Barrage.Render;
@@ -13,8 +12,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework;
-using BarrageGameUtils;
-using Barrage.Resources;
 using MotorHeat.Template;
 using MotorHeat.Scores;
 using MotorHeat.Config;

@@ -1,5 +1,4 @@
 using System;
-using Barrage.Materials;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
 using Barrage.Global;

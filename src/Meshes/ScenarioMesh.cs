@@ -4,7 +4,6 @@ using System.Linq;
 using Barrage;
 using Barrage.Global;
 using Barrage.Global.Vertex;
-using Barrage.Resources;
 using Barrage.Shaders;
 using Barrage.Textures;
 using MotorHeat.Logic.Stage;

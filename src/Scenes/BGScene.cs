@@ -2,18 +2,12 @@ using System;
 using System.Collections.Generic;
 
 using Barrage;
-using Barrage.Mathematics;
 using Barrage.Global;
-using Barrage.Instructions;
 using Barrage.Elements;
 using Barrage.Elements.Cameras;
 using Barrage.Meshes;
-using Barrage.Meshes.Primitives;
 using Barrage.Items;
 using Barrage.Shaders;
-using Barrage.Elements.Transformers;
-using Barrage.Configuration;
-using Barrage.Editing;
 using Barrage.Language;
 using Barrage.Input;
 using Barrage.Textures;
@@ -25,7 +19,6 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 
-using MotorHeat.Forms.Game;
 using MotorHeat.Items.Menu;
 using MotorHeat.Logic;
 using MotorHeat.Logic.Mode;

@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework;
 using MotorHeat.Logic.Stage;
 using Barrage.Shaders;
 using Barrage.Global;
-using Barrage.Render.RenderUtils;
 using Barrage;
 using Barrage.Input;
 using Barrage.Elements;

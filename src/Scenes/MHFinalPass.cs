@@ -1,5 +1,3 @@
-using Barrage.Color;
-using Barrage.Item.Light;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
 using Barrage.Render;

@@ -8,7 +8,6 @@ using MotorHeat.Template;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Barrage.GUI.Controls;
-using Barrage.Enums;
 using Barrage.Global;
 
 namespace MotorHeat.Sections

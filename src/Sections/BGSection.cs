@@ -1,19 +1,13 @@
 using System;
 
 using Barrage.GUI;
-using Barrage.Game;
 using Barrage.Global;
 using Barrage.GameUtils.Game;
 using Barrage.GameUtils.Sections;
 using Barrage.Input;
 using Barrage.GUI.Controls;
-using Barrage.Scripting;
-using Barrage.Scripting.Events;
 using Barrage.GUI.Controls.GroupControls;
 using Barrage.Utils.Storage;
-using Barrage.Media;
-using Barrage.Media.Sniper;
-using Barrage.GameUtils.Media.LiveProvider;
 using Barrage.GameUtils.Awards;
 using Barrage.Render;
 using Barrage;
@@ -28,14 +22,9 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Media;
 using Barrage.GameUtils.Audio;
 using Barrage.GameUtils.Render;
-using Barrage.Render.Basic;
-using Barrage.Gameplay.PostProcess;
 using MotorHeat.Scenes;
-using Barrage.GameUtils.Scripting;
 using Barrage.Language;
-using Barrage.GameUtils.Scripting.Logic;
 using Barrage.GUI.Transitions;
-using Barrage.GameUtils.Model;
 using MotorHeat.Logic.Mode;
 
 namespace MotorHeat.Sections

@@ -3,15 +3,12 @@ using Barrage.Scenes;
 using Barrage.GUI.Controls;
 using Barrage.GUI;
 using Microsoft.Xna.Framework.Input;
-using Barrage.Resources;
-using Barrage.GameUtils.Shapes;
 using Barrage.GameUtils;
 using Barrage.Textures;
 using Barrage.Language;
 using Barrage.Global;
 using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework.GamerServices;
-using BarrageGameUtils;
 using Microsoft.Xna.Framework;
 using MotorHeat.Template;
 

@@ -1,6 +1,7 @@
 using Barrage.GUI;
 using Barrage.GUI.Controls.GroupControls;
 using Barrage.Global;
+using Global = Barrage.Global;
 using Microsoft.Xna.Framework;
 using Barrage.GameUtils.Game;
 using Barrage.Input;

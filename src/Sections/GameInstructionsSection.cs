@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Barrage;
 using Barrage.Global;
+using Global = Barrage.Global;
 using Barrage.GUI;
 using Barrage.GUI.Controls;
 using Microsoft.Xna.Framework;

@@ -9,6 +9,7 @@ using Microsoft.Xna.Framework.GamerServices;
 using Barrage.GameUtils.Game;
 using Barrage.Input;
 using MotorHeat.Config;
+using GameConfig = MotorHeat.Config.GameConfig;
 using MotorHeat.Logic.Mode;
 using Barrage.GameUtils.Audio;
 

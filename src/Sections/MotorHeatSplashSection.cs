@@ -6,24 +6,17 @@ using Microsoft.Xna.Framework.Graphics; // Texture2D
 
 using Barrage;
 using Barrage.Audios;
-using Barrage.Signals;
 using Barrage.Elements;
 using Barrage.Shaders;
 using Barrage.Textures;
 using Barrage.GameUtils;
 using Barrage.GameUtils.Game;
 using Barrage.Elements.Cameras;
-using Barrage.Logger;
 using Barrage.Meshes.Text;
 using Barrage.Sections.Transitions;
 using Barrage.Input;
 using Barrage.Items;
-using Barrage.Items.Text;
-using Barrage.Signals.Emitted;
-using Barrage.Digitals;
-using Barrage.Items.Game;
 
-using Barrage.Items.Containers;
 
 
 namespace MotorHeat.Sections

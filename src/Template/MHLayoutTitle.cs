@@ -4,7 +4,6 @@ using Barrage.Elements;
 using Barrage.Items;
 using Barrage.GUI;
 using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Input.Touch;
 using Microsoft.Xna.Framework;
 using Barrage.Meshes;
 using Barrage.Textures;

@@ -1,7 +1,6 @@
 using System;
 using Barrage.Sections;
 using Barrage.Meshes.Text;
-using Barrage.Items.Text;
 using Barrage.Elements;
 using Barrage.Elements.Cameras;
 using Barrage.Items;
@@ -9,7 +8,6 @@ using Barrage.Meshes;
 using Barrage.Shaders;
 using Barrage;
 
-using MotorHeat.Items.Game.HUD;
 using MotorHeat.Template.Controls;
 
 using Microsoft.Xna.Framework;

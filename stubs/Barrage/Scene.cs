@@ -13,6 +13,11 @@ namespace Barrage
 
         protected List<Element> elements = new List<Element>();
         protected List<Light> defaultLights = new List<Light>();
+        protected float fogStart, fogRange;
+        protected Microsoft.Xna.Framework.Graphics.Color fogColor;
+        public float FogStart { get { return fogStart; } set { fogStart = value; } }
+        public float FogRange { get { return fogRange; } set { fogRange = value; } }
+        public Microsoft.Xna.Framework.Graphics.Color FogColor { get { return fogColor; } set { fogColor = value; } }
         public Camera Camera { get; set; }
         public bool Enabled { get; set; } = true;
 

@@ -11,7 +11,6 @@ using Barrage.Meshes;
 using Barrage.Shaders;
 using Microsoft.Xna.Framework.Graphics;
 using Barrage;
-using MotorHeat.Logic.Car;
 using Microsoft.Xna.Framework.GamerServices;
 using MotorHeat.Config;
 using GameConfig = MotorHeat.Config.GameConfig;

@@ -3,7 +3,6 @@ using Barrage;
 using Barrage.Global;
 using MotorHeat.Meshes;
 using Microsoft.Xna.Framework;
-using Barrage.Cameras;
 using MotorHeat.Logic.Stage;
 
 namespace MotorHeat.Items.Game

@@ -1,10 +1,8 @@
-using Barrage.GameUtils.Items.Environment;
 using Barrage.Global;
-using Barrage.Global.Timer;
+using static Barrage.Global.Timer;
 using Barrage.Meshes;
 using Barrage.Shaders;
 using Barrage.Textures;
-using MotorHeat.Logic.Enviroment;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using System;

@@ -8,7 +8,6 @@ using Barrage.Language;
 using Barrage.Meshes;
 using Barrage.Meshes.Text;
 using Barrage.Textures;
-using MotorHeat.Items.Resources;
 using MotorHeat.Logic.Stage;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;

@@ -2,6 +2,7 @@ using System;
 using Barrage.Elements;
 using Microsoft.Xna.Framework;
 using Barrage.Global;
+using Motion = Barrage.Motion;
 
 namespace MotorHeat.Items.Game {
 	class CrashCamera : Camera {

@@ -7,11 +7,8 @@ using Barrage.Meshes;
 using Barrage.Elements.Cameras;
 using Barrage.Items;
 using Barrage.GameUtils.Template;
-using Barrage.Editing.Editor.Stages;
-using Barrage.Editing;
 using Barrage.Audios;
 using Barrage.Language;
-using Barrage.Meshes.Primitives;
 using Barrage.Textures;
 
 using Microsoft.Xna.Framework;

@@ -1,10 +1,9 @@
 using System;
-using MotorHeat.Controller;
 using MotorHeat.Logic.Entities;
 using Microsoft.Xna.Framework;
 using MotorHeat.Config;
 using Barrage.Elements;
-using Barrage.Global.Timer;
+using static Barrage.Global.Timer;
 using static MotorHeat.Logic.CarColors;
 using Microsoft.Xna.Framework.Content;
 using Barrage.Global;

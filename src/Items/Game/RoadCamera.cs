@@ -2,6 +2,7 @@ using System;
 using Microsoft.Xna.Framework;
 using Barrage.Elements;
 using Barrage.Global;
+using Global = Barrage.Global;
 using MotorHeat.Logic.Entities;
 using static MotorHeat.Logic.Stage.Road;
 using MotorHeat.Logic.Stage;

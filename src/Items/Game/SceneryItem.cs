@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Barrage;
-using Barrage.Scene.Mesh;
 using MotorHeat.Logic.Stage;
 
 namespace MotorHeat.Items.Game

@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Barrage.Global;
 using Barrage.Shaders;
 using Barrage.Meshes;
-using Barrage.Meshes.ExtraInfo;
 using MotorHeat.Logic.Stage;
 
 namespace MotorHeat.Items.Game

@@ -13,7 +13,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Barrage;
 using MotorHeat.Logic.Entities;
-using Barrage.ScreenFilters;
 
 namespace MotorHeat.Items.Game
 {

@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using Barrage;
-using MotorHeat.Forms;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
 using Barrage.Meshes.Text;
 using Barrage.Global;
-using MotorHeat.Meshes.Entities;
 using MotorHeat.Logic.Entities;
 using Barrage.Audios;
 using Microsoft.Xna.Framework.Audio;

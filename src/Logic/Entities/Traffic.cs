@@ -3,9 +3,7 @@ using System;
 using Barrage.Elements;
 using Barrage.Items;
 using Barrage.Meshes;
-using Barrage.Meshes.Primitives;
 using Barrage.Textures;
-using Barrage.Mathematics;
 using Barrage.Global;
 
 using Microsoft.Xna.Framework;

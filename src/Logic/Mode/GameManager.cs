@@ -3,25 +3,17 @@ using Microsoft.Xna.Framework;
 
 using Barrage;
 using Barrage.Global;
-using Barrage.Programming.Components;
 using Barrage.Meshes;
 using Barrage.Items;
-using Barrage.Meshes.Primitives;
 using Barrage.Elements.Cameras;
 using Barrage.GameUtils.Scores;
-using Barrage.Scripting;
-using Barrage.Instructions;
 using Barrage.Textures;
 using Barrage.Meshes.Text;
-using Barrage.Editing;
 using Barrage.Input;
-using Barrage.Configuration;
 using Barrage.Language;
-using Barrage.Elements.Transformers;
 using Barrage.Audios;
 
 using MotorHeat.Logic.Entities;
-using MotorHeat.Items.Player;
 using MotorHeat.Items.Game;
 using MotorHeat.Items.Menu;
 using MotorHeat.Logic.Stage;

@@ -3,7 +3,6 @@ using System.Linq;
 using Barrage;
 using Barrage.Global;
 using Barrage.Meshes;
-using Barrage.Resources;
 using Barrage.Textures;
 using static MotorHeat.Logic.Stage.Road;
 using Microsoft.Xna.Framework;

@@ -2,7 +2,6 @@ using Barrage.Global;
 using Barrage.Meshes;
 using Barrage.Shaders;
 using Barrage.Textures;
-using Barrage.Global.Touch;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Graphics;
 using static MotorHeat.Logic.CarColors;

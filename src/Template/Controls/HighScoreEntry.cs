@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework;
 using Barrage.Meshes.Text;
 using Microsoft.Xna.Framework.Graphics;
 using Barrage.Meshes;
-using Barrage.Resources;
 using Barrage;
 
 namespace MotorHeat.Template.Controls

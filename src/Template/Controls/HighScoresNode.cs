@@ -8,8 +8,6 @@ using Barrage.GameUtils.Meshes;
 using Barrage.GUI;
 using Microsoft.Xna.Framework;
 using Barrage.Shaders;
-using Barrage.Models;
-using Barrage.Items._3D;
 using Barrage.Meshes.Text;
 using Barrage.Global;
 using Barrage.Language;

@@ -9,7 +9,6 @@ using Barrage.GameUtils.Player;
 using Barrage.Global;
 
 using MotorHeat.Scores;
-using MotorHeat.Items.Game.HUD;
 
 namespace MotorHeat.Template.Controls
 {

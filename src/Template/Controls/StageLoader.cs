@@ -1,11 +1,9 @@
 using System;
 using Barrage.GUI;
-using Barrage.Game;
 using Barrage.Global;
 using Barrage.GameUtils.Template.Controls;
 using Barrage.GameUtils.Game;
 using Barrage.GameUtils.Render;
-using Barrage.GameUtils.Model;
 using MotorHeat.Logic.Mode;
 
 namespace MotorHeat.Template.Controls

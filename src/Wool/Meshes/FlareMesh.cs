@@ -5,7 +5,6 @@ using Barrage;
 using Barrage.Global;
 using Barrage.Textures;
 using Barrage.Shaders;
-using Barrage.Resources;
 using Microsoft.Xna.Framework.Graphics;
 using Barrage.Global.Vertex;
 using Microsoft.Xna.Framework;

@@ -22,12 +22,13 @@ namespace Barrage
             set { value.Decompose(out Scale, out Rotation, out Translation); }
         }
 
-        public Matrix WorldMatrix { get; private set; } = Matrix.Identity;
+        /// <summary>The local matrix placed in the parent's.</summary>
+        public Matrix WorldMatrix { get { return Parent == null ? Matrix : Matrix * Parent.WorldMatrix; } }
 
-        public void Update()
-        {
-            WorldMatrix = Parent == null ? Matrix : Matrix * Parent.WorldMatrix;
-        }
+        public void Update() { }
+
+        public static implicit operator Matrix(Motion motion) { return motion.WorldMatrix; }
+        public static implicit operator Motion(Matrix matrix) { return new Motion { Matrix = matrix }; }
     }
 
     /// <summary>Anything that lives in a scene and is updated once a frame.</summary>
@@ -44,7 +45,6 @@ namespace Barrage
         {
             if (!Enabled) return;
             motion.Parent = Parent == null ? null : Parent.Motion;
-            motion.Update();
             DoUpdate();
         }
 
@@ -106,6 +106,10 @@ namespace Barrage
 
         public void addMesh(Mesh mesh) { meshes.Add(mesh); }
 
+        /// <summary>Sounds that follow the item; kept, played by their owners.</summary>
+        public void addAudio(Audio audio) { audios.Add(audio); }
+        readonly List<Audio> audios = new List<Audio>();
+
         /// <summary>Diffuse colour of every mesh of the item.</summary>
         public Color Diffuse
         {
@@ -121,11 +125,7 @@ namespace Barrage
 
         internal override void DescribeScreen(List<string> lines)
         {
-            foreach (Mesh m in meshes.ToArray())
-            {
-                string text = m.ScreenText;
-                if (!string.IsNullOrEmpty(text)) lines.Add(text);
-            }
+            lines.AddRange(Barrage.Meshes.Text.TextScreen.Lines(meshes));
             base.DescribeScreen(lines);
         }
 

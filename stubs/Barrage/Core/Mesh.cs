@@ -27,7 +27,8 @@ namespace Barrage
         protected List<Material> materials = new List<Material> { new Material() };
         public List<Material> Materials { get { return materials; } }
         public Material FirstMaterial { get { return materials[0]; } }
-        public Shaders.Shader Shader { get; set; }
+        protected Shaders.Shader shader;
+        public Shaders.Shader Shader { get { return shader; } set { shader = value; } }
 
         public Color Diffuse
         {

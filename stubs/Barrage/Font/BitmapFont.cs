@@ -21,6 +21,3 @@ namespace Barrage.Meshes.Text
     }
 }
 
-namespace Barrage.Font
-{
-}

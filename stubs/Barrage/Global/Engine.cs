@@ -19,7 +19,7 @@ namespace Barrage.Global
 
         static Engine instance;
         static BaseGame game;
-        static ContentManager contentManager = new ContentManager(null) { RootDirectory = "Content" };
+        static ContentManager contentManager = new ContentManager(null) { RootDirectory = System.IO.Path.Combine(AppContext.BaseDirectory, "Content") };
         static GraphicsDevice device = new GraphicsDevice();
         static Physics.PhysicsWorld physics = new Physics.PhysicsWorld();
         static StorageDevice storageDevice = new StorageDevice();

@@ -30,6 +30,8 @@ namespace Microsoft.Xna.Framework
         public static Vector3 Cross(Vector3 a, Vector3 b) => N.Vector3.Cross(a.ToNum(), b.ToNum()).ToXna();
         public static Vector3 Lerp(Vector3 a, Vector3 b, float amount) => N.Vector3.Lerp(a.ToNum(), b.ToNum(), amount).ToXna();
 
+        public static void CatmullRom(ref Vector3 v1, ref Vector3 v2, ref Vector3 v3, ref Vector3 v4, float amount, out Vector3 result) =>
+            result = CatmullRom(v1, v2, v3, v4, amount);
         public static Vector3 CatmullRom(Vector3 v1, Vector3 v2, Vector3 v3, Vector3 v4, float amount) =>
             new Vector3(MathHelper.CatmullRom(v1.X, v2.X, v3.X, v4.X, amount),
                         MathHelper.CatmullRom(v1.Y, v2.Y, v3.Y, v4.Y, amount),

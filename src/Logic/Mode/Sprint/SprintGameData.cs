@@ -7,6 +7,7 @@ using Barrage.Input;
 using MotorHeat.Scores;
 using Barrage.GameUtils.Scores;
 using Barrage.GameUtils.Storage;
+using Barrage.GameUtils.Player;
 
 namespace MotorHeat.Logic.Mode.Sprint
 {

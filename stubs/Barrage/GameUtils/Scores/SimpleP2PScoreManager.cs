@@ -7,7 +7,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
 using Barrage.GameUtils.Storage;
@@ -50,9 +49,12 @@ namespace Barrage.GameUtils.Scores
             Save();
         }
 
-        /// <summary>The player's best entry in the aggregate table and its zero-based position; null when none.</summary>
-        public Highscore BestEntry(PlayerIndex player, ref uint position)
+        /// <summary>The player's best entry in the aggregate table and its zero-based position (0 when
+        /// none); null when the player has none. (The form with a ref position is an extension method,
+        /// SimpleP2PScoreManagerExtensions.BestEntry: C# allows no overloads that differ in ref/out only.)</summary>
+        public Highscore BestEntry(PlayerIndex player, out uint position)
         {
+            position = 0;
             string gamertag = Player.Player.GetPlayerName(player);
             if (gamertag != null)
                 for (int i = 0; i < aggregateScores.Count; i++)
@@ -62,12 +64,6 @@ namespace Barrage.GameUtils.Scores
                         return aggregateScores[i];
                     }
             return null;
-        }
-
-        public Highscore BestEntry(PlayerIndex player, out uint position)
-        {
-            position = 0;
-            return BestEntry(player, ref position);
         }
 
         /// <summary>Zero-based place a score would take in the aggregate table: the number of better entries.</summary>
@@ -88,16 +84,15 @@ namespace Barrage.GameUtils.Scores
             return list.Count;
         }
 
-        /// <summary>Fills the list with the entries of the player and the player's friends, best first.</summary>
+        /// <summary>Fills the list with the entries of the player and the player's friends, best first. The
+        /// signed-in profile has no friends: its own entries.</summary>
         public int GetFriendHighScores<T>(List<T> list, PlayerIndex player) where T : Highscore
         {
             list.Clear();
-            SignedInGamer gamer = Microsoft.Xna.Framework.GamerServices.Gamer.SignedInGamers[player];
-            if (gamer == null) return 0;
-            var names = new HashSet<string> { gamer.Gamertag };
-            foreach (FriendGamer friend in gamer.GetFriends()) names.Add(friend.Gamertag);
+            string gamertag = Player.Player.GetPlayerName(player);
+            if (gamertag == null) return 0;
             foreach (Highscore hs in aggregateScores)
-                if (hs is T && names.Contains(hs.Gamer)) list.Add((T)hs);
+                if (hs is T && hs.Gamer == gamertag) list.Add((T)hs);
             return list.Count;
         }
 
@@ -168,6 +163,18 @@ namespace Barrage.GameUtils.Scores
             if (container == null) return;
             try { File.WriteAllLines(Path.Combine(container.Path, ScoresFile), (List<string>)parameters); }
             catch (IOException e) { Console.Error.WriteLine("(scores not saved: " + e.Message + ")"); }
+        }
+    }
+
+    public static class SimpleP2PScoreManagerExtensions
+    {
+        /// <summary>BestEntry as called with a ref position; the position is left as it was when the player has no entry.</summary>
+        public static Highscore BestEntry(this SimpleP2PScoreManager manager, PlayerIndex player, ref uint position)
+        {
+            uint found;
+            Highscore best = manager.BestEntry(player, out found);
+            if (best != null) position = found;
+            return best;
         }
     }
 }
