@@ -7,7 +7,6 @@ using Barrage;
 using Barrage.Elements;
 using Barrage.Scenes;
 using Barrage.GUI;
-using Barrage.GUI.Asociations;
 using Barrage.GUI.Controls;
 using MotorHeat.Template;
 using Barrage.Language;

@@ -15,7 +15,6 @@ using MotorHeat.Config;
 using Microsoft.Xna.Framework.Graphics;
 using Barrage.GUI.Controls;
 using Barrage.GameUtils.Awards;
-using Barrage.Utils.Storage;
 using Microsoft.Xna.Framework.Audio;
 using Barrage.GameUtils.Audio;
 using MotorHeat.Logic;

@@ -7,7 +7,6 @@ using Barrage.GameUtils.Sections;
 using Barrage.Input;
 using Barrage.GUI.Controls;
 using Barrage.GUI.Controls.GroupControls;
-using Barrage.Utils.Storage;
 using Barrage.GameUtils.Awards;
 using Barrage.Render;
 using Barrage;
@@ -24,7 +23,6 @@ using Barrage.GameUtils.Audio;
 using Barrage.GameUtils.Render;
 using MotorHeat.Scenes;
 using Barrage.Language;
-using Barrage.GUI.Transitions;
 using MotorHeat.Logic.Mode;
 
 namespace MotorHeat.Sections

@@ -13,7 +13,6 @@ using Barrage.GameUtils;
 using Barrage.GameUtils.Game;
 using Barrage.Elements.Cameras;
 using Barrage.Meshes.Text;
-using Barrage.Sections.Transitions;
 using Barrage.Input;
 using Barrage.Items;
 

@@ -6,7 +6,6 @@ using Barrage.GameUtils.Game;
 using Barrage.Input;
 using Barrage.GUI.Controls;
 using Barrage.GUI.Controls.GroupControls;
-using Barrage.Utils.Storage;
 using Barrage.GameUtils.Awards;
 using Barrage.Render;
 using Barrage;
@@ -23,7 +22,6 @@ using Barrage.GameUtils.Audio;
 using Barrage.GameUtils.Render;
 using MotorHeat.Scenes;
 using Barrage.Language;
-using Barrage.GUI.Transitions;
 using Microsoft.Xna.Framework.GamerServices;
 
 namespace MotorHeat.Sections

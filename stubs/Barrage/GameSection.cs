@@ -10,6 +10,7 @@ namespace Barrage
         protected List<Scene> scenes = new List<Scene>();
         protected List<RenderProcess> renderProcesses = new List<RenderProcess>();
         internal List<Scene> Scenes { get { return scenes; } }
+        internal List<RenderProcess> RenderProcesses { get { return renderProcesses; } }
 
         /// <summary>The section's id, as the game's GetSection knows it.</summary>
         public abstract int Id { get; }

@@ -99,10 +99,16 @@ namespace Barrage.Global
 
         internal static List<string> ScreenLines()
         {
+            // The section's scenes, then the other scenes its render processes draw.
             var lines = new List<string>();
-            if (game.CurrentSection != null)
-                foreach (Scene s in game.CurrentSection.Scenes)
-                    if (s.Enabled) s.DescribeScreen(lines);
+            GameSection section = game.CurrentSection;
+            if (section == null) return lines;
+            var scenes = new List<Scene>(section.Scenes);
+            foreach (var process in section.RenderProcesses)
+                foreach (Scene s in process.FinalRenderPass.Sources)
+                    if (!scenes.Contains(s)) scenes.Add(s);
+            foreach (Scene s in scenes)
+                if (s.Enabled) s.DescribeScreen(lines);
             return lines;
         }
     }

@@ -33,6 +33,7 @@ namespace Barrage.Render
 
         public void addSource(Scene scene) { sources.Add(scene); }
         public void Clear() { sources.Clear(); }
+        internal List<Scene> Sources { get { return sources; } }
 
         public virtual void Render() { }
 

@@ -68,9 +68,3 @@ namespace Barrage.Sections
         }
     }
 }
-
-namespace Barrage.Sections.Transitions
-{
-    /// <summary>Marks the namespace the game imports (section transitions); nothing in it is used.</summary>
-    public static class TransitionsNamespace { }
-}

@@ -103,7 +103,7 @@ namespace MotorHeat.Logic.Mode.Sprint
 
 
                 uint position = 0;
-                Highscore newHighscore = MHP2PScoreManager.Instance.BestEntry(config.PlayerIndex, ref position);
+                Highscore newHighscore = MHP2PScoreManager.Instance.BestEntry(config.PlayerIndex, out position);
                 if (newHighscore != null)
                 {
 

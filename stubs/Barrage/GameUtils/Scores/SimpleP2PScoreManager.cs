@@ -39,10 +39,11 @@ namespace Barrage.GameUtils.Scores
             StorageManager.Instance.Exec(Load, null, StorageManager.IOType.CRITICAL);
         }
 
-        /// <summary>Records a new entry in the local (and aggregate) table and saves the table.</summary>
+        /// <summary>Records a new entry in the local (and aggregate) table and saves the table. An entry of
+        /// no profile (no gamertag: nobody signed in on that controller) is not recorded.</summary>
         public void SetNewScore(Highscore highscore)
         {
-            if (highscore == null) return;
+            if (highscore == null || (string)highscore.Gamer == null) return;
             Update();
             Insert(localScores, highscore);
             Insert(aggregateScores, highscore);
@@ -50,8 +51,7 @@ namespace Barrage.GameUtils.Scores
         }
 
         /// <summary>The player's best entry in the aggregate table and its zero-based position (0 when
-        /// none); null when the player has none. (The form with a ref position is an extension method,
-        /// SimpleP2PScoreManagerExtensions.BestEntry: C# allows no overloads that differ in ref/out only.)</summary>
+        /// none); null when the player has none.</summary>
         public Highscore BestEntry(PlayerIndex player, out uint position)
         {
             position = 0;
@@ -163,18 +163,6 @@ namespace Barrage.GameUtils.Scores
             if (container == null) return;
             try { File.WriteAllLines(Path.Combine(container.Path, ScoresFile), (List<string>)parameters); }
             catch (IOException e) { Console.Error.WriteLine("(scores not saved: " + e.Message + ")"); }
-        }
-    }
-
-    public static class SimpleP2PScoreManagerExtensions
-    {
-        /// <summary>BestEntry as called with a ref position; the position is left as it was when the player has no entry.</summary>
-        public static Highscore BestEntry(this SimpleP2PScoreManager manager, PlayerIndex player, ref uint position)
-        {
-            uint found;
-            Highscore best = manager.BestEntry(player, out found);
-            if (best != null) position = found;
-            return best;
         }
     }
 }
