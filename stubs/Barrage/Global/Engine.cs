@@ -1,7 +1,7 @@
 // Stand-in for the Barrage engine: Barrage.Global.Engine, the window and the frame loop. The window
 // is the console: standard input drives controller One (ConsoleController), `screen` prints what a
 // player would read. Every frame is 1/60 s of game time; the loop keeps to the clock only when input
-// is a terminal. Drawing is plain.
+// is a terminal, and piped input plays with a fixed random seed. Drawing is plain.
 using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
@@ -58,6 +58,8 @@ namespace Barrage.Global
         {
             game = baseGame;
             exitRequested = false;
+            // Piped input is a script: the same script plays the same game.
+            if (!controller.RealTime) GameMath.Random = new GameRandom(0);
             var clock = System.Diagnostics.Stopwatch.StartNew();
             while (!exitRequested)
             {

@@ -1,5 +1,5 @@
 // Stand-in for the Barrage engine: Barrage.GameUtils.Template.Controls.GameInstructions, the how-to-play
-// pages (real: texts with an optional picture, N to a page, in the order added; left and right (pad,
+// pages (real: one text with an optional picture a page, in the order added; left and right (pad,
 // left stick or shoulders) turn the pages, round at the ends; A or B raises OnCancel).
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
@@ -20,7 +20,8 @@ namespace Barrage.GameUtils.Template.Controls
             public Texture Texture;
         }
 
-        public GameInstructions(int itemsPerPage, Layout layout) : base(itemsPerPage, layout) { }
+        /// <summary>textLines: the lines a page's text box holds (drawing is plain, so it is not used).</summary>
+        public GameInstructions(int textLines, Layout layout) : base(1, layout) { }
 
         public void AddItem(string text) { AddItem(text, null); }
 
