@@ -76,5 +76,69 @@ namespace MotorHeat.Tests
             Assert.Contains("  Paused\n  > Resume\n    Exit\n  [dialog] Trial Over", after.Substring(after.IndexOf("[marketplace]")));
             Assert.EndsWith("== MainMenuSection\n", output);
         }
+
+        [Fact]
+        public void SettingsAreKeptForTheNextStartAndUsedByTheRace()
+        {
+            var run = new GameRun();
+            run.Play(Script(ToMainMenu, new[] { "DPadDown", "DPadDown", "A", "DPadLeft", "DPadDown", "DPadRight", "DPadDown", "DPadRight", "DPadDown", "DPadLeft", "B" }));
+            string output = run.Play(Script(ToMainMenu, new[] { "DPadDown", "DPadDown", "A", "screen", "B" }, ToRace, new[] { "wait 3000", "screen" }));
+            Assert.Contains("  > Sound: < 90%  >\n    Music: < 70%  >\n    Units: < Meters   \n    Vibration:   Off  >", output);
+            Assert.Contains("  Next level\n  2,998 M\n", output);
+        }
+
+        [Fact]
+        public void CustomizeSavesTheColoursAndPatternAndUnlocksItsAward()
+        {
+            var run = new GameRun();
+            string output = run.Play(Script(ToMainMenu, new[] { "DPadDown", "A", "LeftThumbstickRight 500", "RightThumbstickDown 250", "X", "A" }));
+            Assert.Contains("== CustomizeCarSection", output);
+            Assert.Contains("[award] Player1: Award unlocked: That's My Ride", output);
+            var color = new System.Xml.XmlDocument();
+            color.Load(run.SaveFile("config.xml"));
+            var node = color.SelectSingleNode("/DATA/COLOR");
+            Assert.Equal("1", node.Attributes["pattern"].Value);
+            Assert.NotEqual(new Logic.ColorConfiguration(0).primaryColor, Barrage.Global.GameMath.ParseVector2(node.Attributes["primaryColor"].Value));
+            Assert.NotEqual(new Logic.ColorConfiguration(0).secondaryColor, Barrage.Global.GameMath.ParseVector2(node.Attributes["secondaryColor"].Value));
+        }
+
+        [Fact]
+        public void ExtrasPageThroughHowToPlayCreditsAndOtherGames()
+        {
+            string output = new GameRun().Play(Script(ToMainMenu, new[] { "DPadDown", "DPadDown", "DPadDown", "A",
+                "A", "LeftThumbstickRight", "LeftThumbstickRight", "LeftThumbstickRight", "screen", "A",
+                "DPadDown", "DPadDown", "DPadDown", "A", "DPadDown", "DPadDown", "A", "screen", "B",
+                "DPadDown", "DPadDown", "DPadDown", "A", "A", "screen", "B", "screen" }));
+            Assert.Contains("Your car has no brakes: pressing (LT) will not slow you down. Keep your foot down!\n  (4/15)", output);
+            Assert.Contains("  Pablo Serrano \"NorriTor\"\n    Design and gameplay, Programming\n  Javier Molina \"LanvoNex\"\n    Art, Music, Sound effects", output);
+            Assert.Contains("  Wool\n", output);
+            Assert.Contains("  (2/2)\n", output);
+            Assert.EndsWith("-- screen: ExtrasSection\n  Extras\n  > How to Play\n    High Scores\n    Credits\n    Other Games\n    Awards\n--\n", output);
+        }
+
+        [Fact]
+        public void FinishedRacesAreRecordedAndListedInHighScores()
+        {
+            var run = new GameRun();
+            run.Play(Script(ToMainMenu, ToRace, new[] { "wait 3000", "RightTrigger 40000", "wait 40000" }));
+            string output = run.Play(Script(ToMainMenu, ToRace, new[] { "wait 3000", "wait 60000", "A",
+                "DPadDown", "DPadDown", "DPadDown", "A", "DPadDown", "A", "screen", "B", "DPadLeft", "screen", "B" }));
+            Assert.Contains("[message] High Scores", output);
+            Assert.Matches(@"  > List: < World  >\n    Name Score Level\n    1\. Player1 [0-9,]+ [0-9]+\n    2\. Player1 [0-9,]+ [0-9]+\n    Page:   1 / 1", output);
+            Assert.Equal(2, File.ReadAllLines(run.SaveFile("Highscores.txt")).Length);
+        }
+
+        [Fact]
+        public void AwardsAreKeptAcrossStartsAndListed()
+        {
+            var run = new GameRun();
+            run.Play(Script(ToMainMenu, new[] { "DPadDown", "A", "A" }));
+            string output = run.Play(Script(ToMainMenu, new[] { "DPadDown", "DPadDown", "DPadDown", "A",
+                "DPadDown", "DPadDown", "DPadDown", "DPadDown", "A", "X", "X", "X", "X", "X", "screen", "B" }));
+            Assert.Contains("  That's My Ride  [Unlocked]\n", output);
+            Assert.Contains("  Booring  [Locked]\n", output);
+            Assert.Contains("  (6/9)\n", output);
+            Assert.EndsWith("== ExtrasSection\n", output);
+        }
     }
 }
