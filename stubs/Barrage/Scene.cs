@@ -23,7 +23,6 @@ namespace Barrage
 
         public void Add(Element element) { elements.Add(element); }
         public void Insert(int index, Element element) { elements.Insert(index, element); }
-        public void Remove(Element element) { elements.Remove(element); }
         public void addLight(Light light) { defaultLights.Add(light); }
 
         public virtual void Update()

@@ -33,25 +33,15 @@ namespace Barrage.Audios
     /// <summary>One sound effect.</summary>
     public class SimpleAudio : Audio
     {
-        readonly SoundEffect sound;
-        public SoundEffect Sound { get { return sound; } }
-
-        public SimpleAudio(SoundEffect sound) { this.sound = sound; }
+        /// <summary>Plain: the sound is never played, so it is not kept.</summary>
+        public SimpleAudio(SoundEffect sound) { }
     }
 
     /// <summary>One sound effect that can sound several times at once (up to the pool size).</summary>
     public class PooledAudio : Audio
     {
-        readonly SoundEffect sound;
-        readonly int poolSize;
-        public SoundEffect Sound { get { return sound; } }
-        public int PoolSize { get { return poolSize; } }
-
-        public PooledAudio(SoundEffect sound, int poolSize)
-        {
-            this.sound = sound;
-            this.poolSize = poolSize;
-        }
+        /// <summary>Plain: the sound is never played, so it is not kept.</summary>
+        public PooledAudio(SoundEffect sound, int poolSize) { }
     }
 
     /// <summary>A group of sounds; Start plays the current one and then moves on to another.</summary>

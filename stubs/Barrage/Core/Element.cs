@@ -39,7 +39,6 @@ namespace Barrage
         public Node Parent { get; internal set; }
         public bool Visible { get; set; } = true;
         public bool Enabled { get; set; } = true;
-        public Matrix WorldMatrix { get { return motion.WorldMatrix; } }
 
         public virtual void Update()
         {
@@ -63,7 +62,6 @@ namespace Barrage
     public class Node : Element
     {
         protected List<Element> elements = new List<Element>();
-        public List<Element> Elements { get { return elements; } }
 
         public void addElement(Element element)
         {

@@ -16,7 +16,6 @@ namespace Barrage
         public string Technique;
         public Texture Texture;
         public List<Texture> Textures = new List<Texture>();
-        public float Alpha = 1;
         public List<float> FloatParameters = new List<float>();
         public List<Vector4> Vector4Parameters = new List<Vector4>();
         public List<Vector4[]> Vector4ArrayParameters = new List<Vector4[]>();

@@ -21,7 +21,6 @@ namespace Barrage.GUI
         protected Layout layout;
         string id;
 
-        public Layout Layout { get { return layout; } }
         /// <summary>The name the control is found by ("Group/Control" for a group's entry).</summary>
         public string Id { get { return id; } set { id = value; } }
         /// <summary>The group holding the control; null for the layout's own controls.</summary>

@@ -301,7 +301,6 @@ namespace Barrage.GUI
     public class LayoutScene : Barrage.Scenes.Scene2D
     {
         readonly Layout layout;
-        public Layout Layout { get { return layout; } }
 
         public LayoutScene(Layout layout)
         {
@@ -326,7 +325,6 @@ namespace Barrage.GUI
             if (first == null) first = template;
         }
 
-        public GameTemplate this[string name] { get { return Get(name); } }
 
         /// <summary>The named template, else the first one added, else a plain one.</summary>
         public GameTemplate Get(string name)

@@ -150,9 +150,7 @@ namespace Barrage.Global
         public static string IntToString(int value, string format) { return value.ToString(format, Invariant); }
         public static string UIntToString(uint value) { return value.ToString(Invariant); }
         public static string UIntToString(uint value, string format) { return value.ToString(format, Invariant); }
-        public static string LongToString(long value) { return value.ToString(Invariant); }
         public static string LongToString(long value, string format) { return value.ToString(format, Invariant); }
-        public static string FloatToString(float value) { return value.ToString(Invariant); }
         public static string FloatToString(float value, string format) { return value.ToString(format, Invariant); }
 
         /// <summary>English ordinal suffix: 1 st, 2 nd, 3 rd, 4 th, 11 th, 21 st ...</summary>

@@ -17,10 +17,7 @@ namespace Barrage.Meshes.Text
 
     public enum VerticalAlignment
     {
-        Top,
         Center,
-        Bottom,
-        Centre = Center,
     }
 
     /// <summary>Where a line of text goes: scale, position and horizontal alignment.</summary>
@@ -114,7 +111,6 @@ namespace Barrage.Meshes.Text
     {
         readonly TextMesh mesh;
 
-        public TextMesh TextMesh { get { return mesh; } }
 
         public BasicText(BitmapFont font, TextDrawProperties properties, int maxCharacters)
         {

@@ -24,7 +24,6 @@ namespace Barrage.Sections
             scene.Add(new SplashNode());
         }
 
-        public Texture Texture { get { return texture; } }
 
         public override void InitSection()
         {

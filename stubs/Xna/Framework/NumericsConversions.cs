@@ -13,7 +13,6 @@ namespace Microsoft.Xna.Framework
             m.M11, m.M12, m.M13, m.M14, m.M21, m.M22, m.M23, m.M24,
             m.M31, m.M32, m.M33, m.M34, m.M41, m.M42, m.M43, m.M44);
 
-        internal static Vector2 ToXna(this N.Vector2 v) => new Vector2(v.X, v.Y);
         internal static Vector3 ToXna(this N.Vector3 v) => new Vector3(v.X, v.Y, v.Z);
         internal static Vector4 ToXna(this N.Vector4 v) => new Vector4(v.X, v.Y, v.Z, v.W);
         internal static Quaternion ToXna(this N.Quaternion q) => new Quaternion(q.X, q.Y, q.Z, q.W);

@@ -14,7 +14,6 @@ namespace Microsoft.Xna.Framework
 
         public Vector3(float x, float y, float z) { X = x; Y = y; Z = z; }
         public Vector3(float value) { X = value; Y = value; Z = value; }
-        public Vector3(Vector2 value, float z) { X = value.X; Y = value.Y; Z = z; }
 
         public static Vector3 Zero => new Vector3(0f, 0f, 0f);
         public static Vector3 One => new Vector3(1f, 1f, 1f);

@@ -28,7 +28,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public byte B { get => b; set => b = value; }
         public byte A { get => a; set => a = value; }
 
-        public Vector3 ToVector3() => new Vector3(r / 255f, g / 255f, b / 255f);
         public Vector4 ToVector4() => new Vector4(r / 255f, g / 255f, b / 255f, a / 255f);
 
         public static Color Lerp(Color value1, Color value2, float amount) =>

@@ -15,10 +15,8 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public enum VertexElementFormat
     {
-        Single = 0,
         Vector2 = 1,
         Vector3 = 2,
-        Vector4 = 3,
         Color = 4,
     }
 

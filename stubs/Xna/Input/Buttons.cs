@@ -1,4 +1,4 @@
-// Stand-in for XNA Framework 3.1: Microsoft.Xna.Framework.Input.Buttons and ButtonState (XNA's names and values).
+// Stand-in for XNA Framework 3.1: Microsoft.Xna.Framework.Input.Buttons (XNA's names and values).
 using System;
 
 namespace Microsoft.Xna.Framework.Input
@@ -31,11 +31,5 @@ namespace Microsoft.Xna.Framework.Input
         LeftThumbstickUp = 268435456,
         LeftThumbstickDown = 536870912,
         LeftThumbstickRight = 1073741824,
-    }
-
-    public enum ButtonState
-    {
-        Released = 0,
-        Pressed = 1,
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for XNA Framework 3.1: Microsoft.Xna.Framework.Input.GamePadState, GamePadButtons, GamePadDPad,
+// Stand-in for XNA Framework 3.1: Microsoft.Xna.Framework.Input.GamePadState,
 // GamePadThumbSticks, GamePadTriggers (built from a set of held buttons; sticks and triggers at full travel).
 using System;
 
@@ -15,8 +15,6 @@ namespace Microsoft.Xna.Framework.Input
         }
 
         public bool IsConnected { get; }
-        public GamePadButtons Buttons => new GamePadButtons(held);
-        public GamePadDPad DPad => new GamePadDPad(held);
         public GamePadThumbSticks ThumbSticks => new GamePadThumbSticks(
             Stick(held, Input.Buttons.LeftThumbstickLeft, Input.Buttons.LeftThumbstickRight, Input.Buttons.LeftThumbstickDown, Input.Buttons.LeftThumbstickUp),
             Stick(held, Input.Buttons.RightThumbstickLeft, Input.Buttons.RightThumbstickRight, Input.Buttons.RightThumbstickDown, Input.Buttons.RightThumbstickUp));
@@ -24,7 +22,6 @@ namespace Microsoft.Xna.Framework.Input
             (held & Input.Buttons.LeftTrigger) != 0 ? 1f : 0f, (held & Input.Buttons.RightTrigger) != 0 ? 1f : 0f);
 
         public bool IsButtonDown(Buttons button) => button != 0 && (held & button) == button;
-        public bool IsButtonUp(Buttons button) => !IsButtonDown(button);
 
         private static Vector2 Stick(Buttons held, Buttons left, Buttons right, Buttons down, Buttons up) =>
             new Vector2(((held & right) != 0 ? 1f : 0f) - ((held & left) != 0 ? 1f : 0f),
@@ -36,41 +33,6 @@ namespace Microsoft.Xna.Framework.Input
         public override bool Equals(object obj) => obj is GamePadState s && this == s;
         public override int GetHashCode() => HashCode.Combine(IsConnected, held);
         public override string ToString() => "{IsConnected:" + IsConnected + " Buttons:" + held + "}";
-    }
-
-    public struct GamePadButtons
-    {
-        private readonly Buttons held;
-
-        internal GamePadButtons(Buttons held) { this.held = held; }
-
-        public ButtonState A => State(Input.Buttons.A);
-        public ButtonState B => State(Input.Buttons.B);
-        public ButtonState X => State(Input.Buttons.X);
-        public ButtonState Y => State(Input.Buttons.Y);
-        public ButtonState Start => State(Input.Buttons.Start);
-        public ButtonState Back => State(Input.Buttons.Back);
-        public ButtonState BigButton => State(Input.Buttons.BigButton);
-        public ButtonState LeftShoulder => State(Input.Buttons.LeftShoulder);
-        public ButtonState RightShoulder => State(Input.Buttons.RightShoulder);
-        public ButtonState LeftStick => State(Input.Buttons.LeftStick);
-        public ButtonState RightStick => State(Input.Buttons.RightStick);
-
-        private ButtonState State(Buttons button) => (held & button) != 0 ? ButtonState.Pressed : ButtonState.Released;
-    }
-
-    public struct GamePadDPad
-    {
-        private readonly Buttons held;
-
-        internal GamePadDPad(Buttons held) { this.held = held; }
-
-        public ButtonState Up => State(Buttons.DPadUp);
-        public ButtonState Down => State(Buttons.DPadDown);
-        public ButtonState Left => State(Buttons.DPadLeft);
-        public ButtonState Right => State(Buttons.DPadRight);
-
-        private ButtonState State(Buttons button) => (held & button) != 0 ? ButtonState.Pressed : ButtonState.Released;
     }
 
     public struct GamePadThumbSticks

@@ -15,8 +15,6 @@ namespace Microsoft.Xna.Framework.Net
 
     public class PacketReader : BinaryReader
     {
-        public PacketReader() : base(new MemoryStream()) { }
-
         /// <summary>A reader over what <paramref name="written"/> holds, as if it had been sent here (for tests).</summary>
         internal PacketReader(PacketWriter written) : base(new MemoryStream(written.ToArray())) { }
 

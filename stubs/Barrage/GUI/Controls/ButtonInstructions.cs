@@ -17,7 +17,7 @@ namespace Barrage.GUI.Controls
             Left,
             /// <summary>The right stick.</summary>
             Right,
-            LeftShoulder, RightShoulder, Start, Back,
+            LeftShoulder, RightShoulder, Back,
             /// <summary>The game's main action: the right trigger.</summary>
             Action,
             /// <summary>The game's second action: the left trigger.</summary>

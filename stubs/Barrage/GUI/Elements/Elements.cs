@@ -20,7 +20,6 @@ namespace Barrage.GUI.Elements
     public class LayoutElement : Node
     {
         readonly Layout layout;
-        public Layout Layout { get { return layout; } }
 
         public LayoutElement(Layout layout)
         {
@@ -53,7 +52,7 @@ namespace Barrage.GUI.Elements
     /// <summary>The node of a group: its entries stacked from the top (or around the middle).</summary>
     public class GroupNode : Node
     {
-        public enum VerticalLayout { Top, Middle, Bottom }
+        public enum VerticalLayout { Top, Middle }
 
         class Entry
         {
@@ -65,7 +64,6 @@ namespace Barrage.GUI.Elements
         readonly List<Entry> entries = new List<Entry>();
 
         public VerticalLayout VerticalMode { get; set; } = VerticalLayout.Top;
-        public Group Group { get { return group; } }
 
         public GroupNode(Group group)
         {
@@ -87,10 +85,10 @@ namespace Barrage.GUI.Elements
 
         protected override void DoUpdate()
         {
-            // Stacks the rows downwards; Middle centres the stack on the node, Bottom ends it there.
+            // Stacks the rows downwards; Middle centres the stack on the node.
             float total = 0;
             foreach (Entry e in entries) total += e.Element.Height;
-            float y = VerticalMode == VerticalLayout.Top ? 0 : VerticalMode == VerticalLayout.Middle ? total / 2 : total;
+            float y = VerticalMode == VerticalLayout.Middle ? total / 2 : 0;
             foreach (Entry e in entries)
             {
                 Vector3 t = e.Element.Element.Motion.Translation;
@@ -124,7 +122,6 @@ namespace Barrage.GUI.Elements
     public class ControlNode : Node
     {
         readonly Control control;
-        public Control Control { get { return control; } }
 
         public ControlNode(Control control)
         {

@@ -8,7 +8,6 @@ namespace Barrage.GameUtils.Meshes
     public class HUDRectangle : Mesh
     {
         public Vector2 Size { get; set; }
-        public Vector2 Offset { get; set; }
 
         public HUDRectangle(Vector2 size) { Size = size; }
     }

@@ -65,12 +65,6 @@ namespace Barrage.GameUtils.Sections
             else g.OnCancel += handler;
         }
 
-        public void UnRegisterGroupCancelEvent(string groupId, GroupInteractionHandler handler)
-        {
-            Group g = layout.GetControl(groupId) as Group;
-            if (g != null) g.OnCancel -= handler;
-        }
-
         public override void Dispose()
         {
             layout.Dispose();

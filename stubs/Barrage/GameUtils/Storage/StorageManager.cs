@@ -15,7 +15,7 @@ namespace Barrage.GameUtils.Storage
     public class StorageManager
     {
         public enum IOType { CRITICAL, NORMAL }
-        public enum IOPriority { LOW, NORMAL, HIGH }
+        public enum IOPriority { LOW }
 
         static readonly StorageManager instance = new StorageManager();
         public static StorageManager Instance { get { return instance; } }

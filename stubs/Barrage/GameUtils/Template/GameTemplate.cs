@@ -38,7 +38,6 @@ namespace Barrage.GameUtils.Template
 
         public static PooledAudio InteractionAudio { get { return interactionAudio; } }
         public static PooledAudio SelectorAudio { get { return selectorAudio; } }
-        public static PooledAudio CancelAudio { get { return cancelAudio; } }
         public static GroupedAudio MoveAudio { get { return moveAudio; } }
 
         /// <summary>The node of a group entry (Button and Selector here; a game's template adds its own).</summary>

@@ -50,15 +50,6 @@ namespace Barrage.Global.Vertex
         public Color Color;
         public Vector2 UV;
 
-        public VertexPositionColorUV(Vector3 position, Color color, Vector2 uv)
-        {
-            Position = position;
-            Color = color;
-            UV = uv;
-        }
-
-        public const int SizeBytes = 24;
-
         static readonly VertexElement[] VertexElements =
         {
             new VertexElement(0, 0, VertexElementFormat.Vector3, VertexElementMethod.Default, VertexElementUsage.Position, 0),

@@ -19,8 +19,6 @@ namespace Barrage.GameUtils.Template.Controls
             this.itemsPerPage = itemsPerPage < 1 ? 1 : itemsPerPage;
         }
 
-        public int ItemsPerPage { get { return itemsPerPage; } }
-        public int CurrentPage { get { return page; } }
         public int PageCount { get { return items.Count == 0 ? 1 : (items.Count + itemsPerPage - 1) / itemsPerPage; } }
 
         /// <summary>The items of the current page.</summary>
