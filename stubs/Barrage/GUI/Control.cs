@@ -97,38 +97,32 @@ namespace Barrage.GUI
         GroupControl ParseXml(XmlNode xn, Layout layout);
     }
 
-    /// <summary>Creators of layout-level controls, by element name.</summary>
-    public class ControlCreatorManager
+    /// <summary>Creators by element name.</summary>
+    public abstract class CreatorManager<T> where T : class
     {
-        static readonly ControlCreatorManager instance = new ControlCreatorManager();
-        public static ControlCreatorManager Instance { get { return instance; } }
+        readonly Dictionary<string, T> factories = new Dictionary<string, T>();
 
-        readonly Dictionary<string, IControlCreator> factories = new Dictionary<string, IControlCreator>();
+        public void addFactory(string name, T creator) { factories[name] = creator; }
 
-        public void addFactory(string name, IControlCreator creator) { factories[name] = creator; }
-
-        public IControlCreator getFactory(string name)
+        public T getFactory(string name)
         {
-            IControlCreator c;
+            T c;
             return factories.TryGetValue(name, out c) ? c : null;
         }
     }
 
+    /// <summary>Creators of layout-level controls, by element name.</summary>
+    public class ControlCreatorManager : CreatorManager<IControlCreator>
+    {
+        static readonly ControlCreatorManager instance = new ControlCreatorManager();
+        public static ControlCreatorManager Instance { get { return instance; } }
+    }
+
     /// <summary>Creators of group entries, by element name.</summary>
-    public class GroupControlCreatorManager
+    public class GroupControlCreatorManager : CreatorManager<IGroupControlCreator>
     {
         static readonly GroupControlCreatorManager instance = new GroupControlCreatorManager();
         public static GroupControlCreatorManager Instance { get { return instance; } }
-
-        readonly Dictionary<string, IGroupControlCreator> factories = new Dictionary<string, IGroupControlCreator>();
-
-        public void addFactory(string name, IGroupControlCreator creator) { factories[name] = creator; }
-
-        public IGroupControlCreator getFactory(string name)
-        {
-            IGroupControlCreator c;
-            return factories.TryGetValue(name, out c) ? c : null;
-        }
     }
 
     /// <summary>What happens when the focus moves past a group's first or last entry.</summary>

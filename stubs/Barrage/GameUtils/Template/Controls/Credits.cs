@@ -3,9 +3,7 @@
 // comes from the text keys named after the roles: DESIGN_AND_GAMEPLAY, PROGRAMMING, ART, MUSIC, SOUND_FX).
 using System;
 using System.Collections.Generic;
-using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Input;
 using Barrage.GUI;
 
 namespace Barrage.GameUtils.Template.Controls
@@ -60,14 +58,6 @@ namespace Barrage.GameUtils.Template.Controls
             foreach (CreditsFunctions f in Enum.GetValues(typeof(CreditsFunctions)))
                 if (f != CreditsFunctions.None && (functions & f) == f) roles.Add(Translate(FunctionKey(f)));
             return string.Join(", ", roles);
-        }
-
-        public override bool HandleInput()
-        {
-            PlayerIndex who = PlayerIndex.One;
-            if (Pressed(ref who, Buttons.A)) { Turn(1); return true; }
-            if (Pressed(ref who, Buttons.B)) return Cancel();
-            return false;
         }
 
         internal override void DescribeScreen(List<string> lines)

@@ -1,9 +1,7 @@
 // Stand-in for the Barrage engine: Barrage.GameUtils.Template.Controls.OtherGames (real: the games with
 // name, description, box art and screenshot, one at a time; A shows the next one, B raises OnCancel).
 using System.Collections.Generic;
-using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Input;
 using Barrage.GUI;
 
 namespace Barrage.GameUtils.Template.Controls
@@ -24,14 +22,6 @@ namespace Barrage.GameUtils.Template.Controls
         public void AddItem(string name, string description, Texture boxArt, Texture screenshot)
         {
             items.Add(new OtherGamesItem { Name = name, Description = description, BoxArt = boxArt, Screenshot = screenshot });
-        }
-
-        public override bool HandleInput()
-        {
-            PlayerIndex who = PlayerIndex.One;
-            if (Pressed(ref who, Buttons.A)) { Turn(1); return true; }
-            if (Pressed(ref who, Buttons.B)) return Cancel();
-            return false;
         }
 
         internal override void DescribeScreen(List<string> lines)

@@ -2,6 +2,8 @@
 // GameInstructions): items shown N to a page, cancel raised to OnCancel.
 using System.Collections.Generic;
 using Barrage.GUI;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
 
 namespace Barrage.GameUtils.Template.Controls
 {
@@ -35,6 +37,15 @@ namespace Barrage.GameUtils.Template.Controls
         public void Turn(int step)
         {
             page = ((page + step) % PageCount + PageCount) % PageCount;
+        }
+
+        /// <summary>A shows the next page, B cancels.</summary>
+        public override bool HandleInput()
+        {
+            PlayerIndex who = PlayerIndex.One;
+            if (Pressed(ref who, Buttons.A)) { Turn(1); return true; }
+            if (Pressed(ref who, Buttons.B)) return Cancel();
+            return false;
         }
 
         protected bool Cancel()
