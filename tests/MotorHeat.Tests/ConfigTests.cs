@@ -27,6 +27,9 @@ namespace MotorHeat.Tests
 
         public void Dispose()
         {
+            // Later tests in this process start from the defaults again.
+            if (File.Exists(ConfigFile)) File.Delete(ConfigFile);
+            GameConfig.LoadConfig();
             Environment.SetEnvironmentVariable("XNA_STORAGE_DIR", oldStorage);
             if (Directory.Exists(storage)) Directory.Delete(storage, true);
         }

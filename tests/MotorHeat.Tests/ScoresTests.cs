@@ -106,6 +106,8 @@ namespace MotorHeat.Tests
         {
             MHP2PScoreManager scores = MHP2PScoreManager.Instance;
             List<PlayerIndex> oldIndices = new List<PlayerIndex>(Controls.PlayerIndices);
+            var oldLocal = new List<Highscore>(scores.LocalAggregateHighscores);
+            var oldWorld = new List<Highscore>(scores.AggregateHighscores);
             try
             {
                 // No player to list friends for: an empty list still has one page.
@@ -140,6 +142,11 @@ namespace MotorHeat.Tests
             {
                 Controls.ClearIndices();
                 foreach (PlayerIndex p in oldIndices) Controls.PlayerIndices.Add(p);
+                // The tables are the manager's own lists: later tests see them without these entries.
+                scores.LocalAggregateHighscores.Clear();
+                scores.LocalAggregateHighscores.AddRange(oldLocal);
+                scores.AggregateHighscores.Clear();
+                scores.AggregateHighscores.AddRange(oldWorld);
             }
         }
 

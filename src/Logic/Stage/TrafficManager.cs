@@ -140,16 +140,15 @@ namespace MotorHeat.Logic.Stage
                         for (int i = 0; i < count; i++)
                         {
                             // Picks among the 5 - i lanes not yet taken, then shifts r past each
-                            // used lane so lanes within one wave never repeat. This relies on
-                            // usedLanes being kept in a state where that shifting lands on a free
-                            // lane.
+                            // used lane so lanes within one wave never repeat. usedLanes is kept in
+                            // ascending order, so that shifting lands on a free lane.
                             int r = GameMath.Random.Next(5 - i);
 
                             for (int j = 0; j < usedLanes.Count; j++)
                                 if (r >= usedLanes[j])
                                     r++;
 
-                            usedLanes.Add(r);
+                            usedLanes.Insert(~usedLanes.BinarySearch(r), r);
                             stage.SpawnTraffic(r, 50f, GameMath.Random.NextFloat(-80, 80), false);
                         }
                     }
