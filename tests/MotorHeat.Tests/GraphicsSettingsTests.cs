@@ -1,8 +1,4 @@
-using System;
 using System.IO;
-using Barrage.Global;
-using Barrage.Input;
-using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using MotorHeat.Sections;
 using Xunit;
@@ -15,38 +11,25 @@ namespace MotorHeat.Tests
     /// </summary>
     public class GraphicsSettingsTests
     {
-        static void Press(GraphicsSettingsSection section, Buttons buttons)
-        {
-            GamePad.SetState(PlayerIndex.One, buttons);
-            Controls.Update();
-            section.MainLoop();
-            GamePad.SetState(PlayerIndex.One, 0);
-            Controls.Update();
-            section.MainLoop();
-        }
-
         [Fact]
         public void ChangedValuesAreSavedWithARestartNoticeAndUnchangedOnesReturnToTheMainMenu()
         {
-            string storage = Path.Combine(Path.GetTempPath(), "motorheat-tests", Guid.NewGuid().ToString("N"));
-            Environment.SetEnvironmentVariable("XNA_STORAGE_DIR", storage);
-            var game = new MotorHeatGame();
-            new Engine(1280, 720, true, true, false).Run(game, new ConsoleController(new StringReader("wait 100\n"), false));
+            MotorHeatGame game = StartedGame.Start();
 
             var unchanged = new GraphicsSettingsSection();
-            Press(unchanged, Buttons.B);
+            StartedGame.Press(unchanged, Buttons.B);
             Assert.False(unchanged.Layout.IsDialogShown);
             Assert.Equal(GameSectionsId.MainMenu, game.NextGameSectionId);
 
             game.NextGameSectionId = -1;
             var changed = new GraphicsSettingsSection();
-            Press(changed, Buttons.DPadDown);
-            Press(changed, Buttons.DPadLeft);
-            Press(changed, Buttons.B);
+            StartedGame.Press(changed, Buttons.DPadDown);
+            StartedGame.Press(changed, Buttons.DPadLeft);
+            StartedGame.Press(changed, Buttons.B);
             Assert.True(changed.Layout.IsDialogShown);
             Assert.Equal(-1, game.NextGameSectionId);
-            Assert.Contains("vsync=\"false\"", File.ReadAllText(Path.Combine(storage, MotorHeatGame.ContainerName, "config.xml")));
-            Press(changed, Buttons.A);
+            Assert.Contains("vsync=\"false\"", File.ReadAllText(Path.Combine(StartedGame.Storage, MotorHeatGame.ContainerName, "config.xml")));
+            StartedGame.Press(changed, Buttons.A);
             Assert.Equal(GameSectionsId.MainMenu, game.NextGameSectionId);
         }
     }

@@ -1,0 +1,38 @@
+using Microsoft.Xna.Framework;
+using MotorHeat.Logic.Mode;
+using MotorHeat.Logic.Mode.Sprint;
+using MotorHeat.Sections;
+using Xunit;
+
+namespace MotorHeat.Tests
+{
+    /// <summary>The ways out of a menu job that the console's one signed-in controller never takes.</summary>
+    public class MenuErrorPathTests
+    {
+        [Fact]
+        public void AFailedStageLoadReturnsToTheMainMenu()
+        {
+            MotorHeatGame game = StartedGame.Start();
+            GameManager.SetConfig(new SprintGameConfig(PlayerIndex.One));
+            var loading = new LoadingSection();
+            // The game is gone by the time the loader runs: loading the stage throws.
+            GameManager.Clear();
+            loading.InitSection();
+            StartedGame.Press(loading, 0);
+            Assert.Equal(GameSectionsId.MainMenu, game.NextGameSectionId);
+            Assert.Null(game.NextGameSection);
+        }
+
+        [Fact]
+        public void AwardsNeedASignedInProfileOnThePressingController()
+        {
+            MotorHeatGame game = StartedGame.Start();
+            var extras = new ExtrasSection();
+            extras.AwardsButtonClick(null, PlayerIndex.Two);
+            Assert.True(extras.Layout.IsDialogShown);
+            Assert.Null(game.NextGameSection);
+            extras.AwardsButtonClick(null, PlayerIndex.One);
+            Assert.IsType<AwardsSection>(game.NextGameSection);
+        }
+    }
+}
