@@ -1,4 +1,5 @@
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
 using MotorHeat.Logic.Mode;
 using MotorHeat.Logic.Mode.Sprint;
 using MotorHeat.Sections;
@@ -6,8 +7,9 @@ using Xunit;
 
 namespace MotorHeat.Tests
 {
-    /// <summary>The ways out of a menu job that the console's one signed-in controller never takes.</summary>
-    public class MenuErrorPathTests
+    /// <summary>The branches of the menu jobs that a console run never takes: a failed load, an unsigned
+    /// controller, a paid game.</summary>
+    public class MenuBranchTests
     {
         [Fact]
         public void AFailedStageLoadReturnsToTheMainMenu()
@@ -33,6 +35,22 @@ namespace MotorHeat.Tests
             Assert.Null(game.NextGameSection);
             extras.AwardsButtonClick(null, PlayerIndex.One);
             Assert.IsType<AwardsSection>(game.NextGameSection);
+        }
+
+        [Fact]
+        public void APaidGameHasNoUnlockEntry()
+        {
+            StartedGame.Start();
+            Assert.NotNull(new MainMenuSection().Layout.GetControl("MainMenuGroup/Unlock"));
+            Guide.SimulateTrialMode = false;
+            try
+            {
+                Assert.Null(new MainMenuSection().Layout.GetControl("MainMenuGroup/Unlock"));
+            }
+            finally
+            {
+                Guide.SimulateTrialMode = true;
+            }
         }
     }
 }
