@@ -195,7 +195,7 @@ namespace MotorHeat.Items.Game
                 // not uppercased.
                 worldRanking.Text = Barrage.Global.GameMath.IntToString(position, "#,0") + Global.GameMath.OrdinalFor(position);
             }
-            buttonsText.Text = String.Format("{0} {1}   {2} {3}   {4} {5}", ButtonInstructions.ButtonToCharacter(ButtonInstructions.InstructionsButtons.Back), LanguageExtender.Translate("EXIT"),
+            buttonsText.Text = String.Format("{0} {1}   {2} {3}   {4} {5}", ButtonInstructions.ButtonToCharacter(ButtonInstructions.InstructionsButtons.A), LanguageExtender.Translate("EXIT"),
                                                                                         ButtonInstructions.ButtonToCharacter(ButtonInstructions.InstructionsButtons.X), LanguageExtender.Translate("RETRY"),
                                                                                         ButtonInstructions.ButtonToCharacter(ButtonInstructions.InstructionsButtons.Y), LanguageExtender.Translate("NOTIFY_FRIENDS_SHORT"));
         }
