@@ -1,6 +1,6 @@
 // Stand-in for the Barrage engine: Barrage.Audio (the base of every sound, with the global sound and
 // music volumes) and Barrage.Audios.SimpleAudio, PooledAudio, GroupedAudio.
-// (real: sound effects played through XNA; plain: nothing is heard, volumes and play state are kept as values)
+// (real: sound effects played through XNA; plain: nothing is heard, volumes are kept as values)
 using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework.Audio;
@@ -19,11 +19,9 @@ namespace Barrage
         public virtual float Speed { get; set; } = 1f;
         public virtual float Pan { get; set; }
         public virtual bool Loop { get; set; }
-        /// <summary>Set by Start, cleared by Stop.</summary>
-        public bool Playing { get; protected set; }
 
-        public virtual void Start() { Playing = true; }
-        public virtual void Stop() { Playing = false; }
+        public virtual void Start() { }
+        public virtual void Stop() { }
         public virtual void Dispose() { Stop(); }
     }
 }

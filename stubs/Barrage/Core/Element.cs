@@ -104,9 +104,8 @@ namespace Barrage
 
         public void addMesh(Mesh mesh) { meshes.Add(mesh); }
 
-        /// <summary>Sounds that follow the item; kept, played by their owners.</summary>
-        public void addAudio(Audio audio) { audios.Add(audio); }
-        readonly List<Audio> audios = new List<Audio>();
+        /// <summary>Sounds that follow the item; played by their owners.</summary>
+        public void addAudio(Audio audio) { }
 
         /// <summary>Diffuse colour of every mesh of the item.</summary>
         public Color Diffuse

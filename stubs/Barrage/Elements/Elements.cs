@@ -1,8 +1,6 @@
 // Stand-in for the Barrage engine: Barrage.Elements.Camera, Light and Skybox. A camera is a real element
 // (scenes add it and its DoUpdate runs); its projection maths are real; culling and drawing are plain
 // (nothing is culled, nothing is drawn). Lights and the sky box keep their values.
-// Also the namespaces Barrage.Elements.Transformers, Barrage.Elements.Scenario and Barrage.Cameras,
-// which the game imports.
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 

@@ -1,6 +1,5 @@
 // Stand-in for the Barrage engine: bitmap fonts, Barrage.Meshes.Text.BitmapFont and BitmapFontManager
-// (real: glyph textures that text meshes draw with; plain: a font is only its name). Also the
-// namespace Barrage.Font, which the game imports.
+// (real: glyph textures that text meshes draw with; plain: a font is only its name).
 using Barrage.Textures;
 
 namespace Barrage.Meshes.Text

@@ -300,11 +300,8 @@ namespace Barrage.GUI
     /// <summary>A 2D scene holding a layout's nodes (e.g. the pause layout over a race).</summary>
     public class LayoutScene : Barrage.Scenes.Scene2D
     {
-        readonly Layout layout;
-
         public LayoutScene(Layout layout)
         {
-            this.layout = layout;
             Add(layout.Element);
         }
     }

@@ -4,7 +4,5 @@ namespace Barrage.ContentPipeline
 {
     public class XmlSource
     {
-        /// <summary>The XML text (blank for a preloaded placeholder).</summary>
-        public string Xml { get; set; } = "";
     }
 }

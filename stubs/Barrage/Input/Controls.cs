@@ -76,7 +76,6 @@ namespace Barrage.Input
         static readonly Dictionary<PlayerIndex, Gamepad> pads = new Dictionary<PlayerIndex, Gamepad>();
         readonly PlayerIndex index;
         GamePadState state, previous;
-        float vibration;
         long vibrationEnd;
 
         Gamepad(PlayerIndex index) { this.index = index; }
@@ -122,7 +121,6 @@ namespace Barrage.Input
         /// <summary>Rumbles both motors at the strength given until set again.</summary>
         public void setVibration(float strength)
         {
-            vibration = strength;
             GamePad.SetVibration(index, strength, strength);
         }
 

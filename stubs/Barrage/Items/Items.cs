@@ -1,7 +1,6 @@
 // Stand-in for the Barrage engine: Barrage.Items.ParticleEmitter and Barrage.Items._2D.Rectangle
 // (real: particles simulated and drawn, a textured screen rectangle; plain: they keep their settings and
-// draw nothing, no particle is simulated). Also the namespaces Barrage.Items._3D, Barrage.Items.Text,
-// Barrage.Items.Containers and Barrage.Items.Game, which the game imports.
+// draw nothing, no particle is simulated).
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Barrage.Meshes;

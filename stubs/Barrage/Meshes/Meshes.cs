@@ -1,7 +1,6 @@
 // Stand-in for the Barrage engine: Barrage.Meshes.XMesh, InstancedMesh, Sized2DRectangleMesh,
 // BorderedRectangle (real: model and rectangle geometry drawn by shaders; plain: they keep their sizes,
-// materials and instances as values and draw nothing). Also the namespaces Barrage.Meshes.Primitives and
-// Barrage.Meshes.ExtraInfo, which the game imports.
+// materials and instances as values and draw nothing).
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;

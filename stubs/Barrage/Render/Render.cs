@@ -1,7 +1,6 @@
 // Stand-in for the Barrage engine: rendering, Barrage.Render.RenderPass2D, RenderProcess, PostprocessScene
 // and Barrage.Render.Passes.AntialiasRenderPass (real: passes that draw their scenes into render targets
 // and on to the screen; plain: they keep their sources, targets and settings, and draw nothing).
-// Also the namespaces Barrage.Render.Basic and Barrage.Render.RenderUtils, which the game imports.
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;

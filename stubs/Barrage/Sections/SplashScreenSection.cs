@@ -13,14 +13,12 @@ namespace Barrage.Sections
         /// <summary>Milliseconds of game time the splash stays.</summary>
         public const long SplashTime = 3000;
 
-        readonly Texture texture;
         readonly Scenes.Scene2D scene = new Scenes.Scene2D();
         long startTime = -1;
         bool done;
 
         protected SplashScreenSection(Texture texture)
         {
-            this.texture = texture;
             scene.Add(new SplashNode());
         }
 

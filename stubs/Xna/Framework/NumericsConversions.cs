@@ -1,4 +1,4 @@
-// Stand-in for XNA Framework 3.1: no XNA type; internal conversions between the stand-in maths types and System.Numerics.
+// Not a stand-in: the stand-ins' own internal conversions between their XNA maths types and System.Numerics.
 using N = System.Numerics;
 
 namespace Microsoft.Xna.Framework

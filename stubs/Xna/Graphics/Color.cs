@@ -23,9 +23,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public Color(Vector3 vector) : this(vector.X, vector.Y, vector.Z, 1f) { }
         public Color(Vector4 vector) : this(vector.X, vector.Y, vector.Z, vector.W) { }
 
-        public byte R { get => r; set => r = value; }
-        public byte G { get => g; set => g = value; }
-        public byte B { get => b; set => b = value; }
         public byte A { get => a; set => a = value; }
 
         public Vector4 ToVector4() => new Vector4(r / 255f, g / 255f, b / 255f, a / 255f);

@@ -42,8 +42,7 @@ namespace Microsoft.Xna.Framework.Storage
 
         /// <summary>The container's folder, which exists.</summary>
         public string Path { get; }
-        public bool IsDisposed { get; private set; }
 
-        public void Dispose() { IsDisposed = true; }
+        public void Dispose() { }
     }
 }

@@ -60,14 +60,12 @@ namespace Barrage.GUI.Elements
             public GroupControlElement Element;
         }
 
-        readonly Group group;
         readonly List<Entry> entries = new List<Entry>();
 
         public VerticalLayout VerticalMode { get; set; } = VerticalLayout.Top;
 
         public GroupNode(Group group)
         {
-            this.group = group;
         }
 
         internal void AddEntry(GroupControl control, GroupControlElement element)

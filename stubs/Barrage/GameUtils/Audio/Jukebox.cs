@@ -1,5 +1,5 @@
 // Stand-in for the Barrage engine: Barrage.GameUtils.Audio.Jukebox, the game's music player
-// (real: plays the songs of the music folder one after another; plain: keeps whether it plays, nothing is heard).
+// (real: plays the songs of the music folder one after another; plain: nothing is heard).
 namespace Barrage.GameUtils.Audio
 {
     public class Jukebox
@@ -7,9 +7,7 @@ namespace Barrage.GameUtils.Audio
         static Jukebox instance;
         public static Jukebox Instance { get { return instance ?? (instance = new Jukebox()); } }
 
-        public bool Playing { get; private set; }
-
-        public void Start() { Playing = true; }
-        public void Stop() { Playing = false; }
+        public void Start() { }
+        public void Stop() { }
     }
 }

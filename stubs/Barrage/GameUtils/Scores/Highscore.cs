@@ -27,8 +27,6 @@ namespace Barrage.GameUtils.Scores
         public static bool operator !=(Gamertag a, Gamertag b) { return !(a == b); }
         public static bool operator ==(Gamertag a, string b) { return string.Equals((string)a, b, StringComparison.Ordinal); }
         public static bool operator !=(Gamertag a, string b) { return !(a == b); }
-        public static bool operator ==(string a, Gamertag b) { return string.Equals(a, (string)b, StringComparison.Ordinal); }
-        public static bool operator !=(string a, Gamertag b) { return !(a == b); }
 
         public bool Equals(Gamertag other) { return !ReferenceEquals(other, null) && other.tag == tag; }
 
