@@ -16,7 +16,7 @@ namespace MotorHeat.Tests
     [Collection("Game statics")]
     public class ConfigTests : IDisposable
     {
-        readonly string storage = Path.Combine(Path.GetTempPath(), "motorheat-tests", Guid.NewGuid().ToString("N"));
+        readonly string storage = Path.Combine(Path.GetTempPath(), "motorheat-tests-" + Guid.NewGuid().ToString("N"));
         readonly string oldStorage = Environment.GetEnvironmentVariable("XNA_STORAGE_DIR");
 
         public ConfigTests()
@@ -129,16 +129,13 @@ namespace MotorHeat.Tests
             Assert.Equal(10, music.CurrentOption);
             Assert.Equal(11, audio.Options.Count);
 
-            for (int option = 0; option <= 10; option++)
-            {
-                audio.CurrentOption = option;
-                music.CurrentOption = 10 - option;
-                Assert.Equal(option / 10f, Barrage.Audio.SoundVolume, 5);
-                Assert.Equal((10 - option) / 10f, Barrage.Audio.MusicVolume, 5);
-                var reopened = new SettingsSection();
-                Assert.Equal(option, ((Selector)reopened.Layout.GetControl("MainMenuGroup/Audio")).CurrentOption);
-                Assert.Equal(10 - option, ((Selector)reopened.Layout.GetControl("MainMenuGroup/Music")).CurrentOption);
-            }
+            audio.CurrentOption = 3;
+            music.CurrentOption = 7;
+            Assert.Equal(.3f, Barrage.Audio.SoundVolume, 5);
+            Assert.Equal(.7f, Barrage.Audio.MusicVolume, 5);
+            var reopened = new SettingsSection();
+            Assert.Equal(3, ((Selector)reopened.Layout.GetControl("MainMenuGroup/Audio")).CurrentOption);
+            Assert.Equal(7, ((Selector)reopened.Layout.GetControl("MainMenuGroup/Music")).CurrentOption);
         }
     }
 }

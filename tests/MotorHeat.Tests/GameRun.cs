@@ -12,9 +12,9 @@ namespace MotorHeat.Tests
     /// controller script to its console and returns what it printed. Each test gets fresh save
     /// data, so runs of one test share it as restarts of the game do.
     /// </summary>
-    sealed class GameRun
+    sealed class GameRun : IDisposable
     {
-        public string StorageDir { get; } = Path.Combine(Path.GetTempPath(), "motorheat-tests", Guid.NewGuid().ToString("N"));
+        public string StorageDir { get; } = Path.Combine(Path.GetTempPath(), "motorheat-tests-" + Guid.NewGuid().ToString("N"));
 
         /// <summary>The exit code of the last run.</summary>
         public int ExitCode { get; private set; }
@@ -40,6 +40,11 @@ namespace MotorHeat.Tests
                 Assert.True(error.Result == "", error.Result);
                 return output;
             }
+        }
+
+        public void Dispose()
+        {
+            if (Directory.Exists(StorageDir)) Directory.Delete(StorageDir, true);
         }
 
         /// <summary>A file of the game's storage container.</summary>

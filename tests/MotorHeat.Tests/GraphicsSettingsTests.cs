@@ -9,8 +9,13 @@ namespace MotorHeat.Tests
     /// The graphics screen has no route in the game, so it is built here as its code builds it, in
     /// a game that the engine has started.
     /// </summary>
-    public class GraphicsSettingsTests
+    public class GraphicsSettingsTests : System.IDisposable
     {
+        public void Dispose()
+        {
+            StartedGame.RemoveStorage();
+        }
+
         [Fact]
         public void ChangedValuesAreSavedWithARestartNoticeAndUnchangedOnesReturnToTheMainMenu()
         {

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace MotorHeat.Tests
@@ -23,15 +24,18 @@ namespace MotorHeat.Tests
         [Fact]
         public void MainMenuNavigatesNotifiesStaysATrialAndExitsThroughItsDialog()
         {
-            var run = new GameRun();
+            using var run = new GameRun();
             string output = run.Play(Script(new[] { "wait 3500", "screen", "B" },
-                new[] { "DPadDown", "screen", "Y", "DPadDown", "DPadDown", "DPadDown", "A", "screen", "B", "B", "screen", "B", "A" }));
+                new[] { "DPadDown", "screen", "Y", "DPadDown", "DPadDown", "DPadDown", "A", "screen", "B", "B", "screen", "B", "A", "screen" }));
             Assert.Contains("== MotorHeatSplashSection\n== MainMenuSection\n[message] Trial Version", output);
             Assert.Contains("    Sprint\n  > Customize", output);
             Assert.Contains("[award] Player1: Award unlocked: Brag Rights", output);
             Assert.Contains("[marketplace] nothing was sold", output);
             Assert.Contains("  > Unlock Full Game", output.Substring(output.IndexOf("[marketplace]")));
-            Assert.Contains("[dialog] Exit\n  Do you really want to exit the game?", output);
+            // No keeps the menu answering; Yes ends the game, so the last screen is not printed.
+            string exit = "[dialog] Exit\n  Do you really want to exit the game?\n  (A) Yes   (B) No\n";
+            Assert.Contains(exit + "-- screen: MainMenuSection\n  Main Menu\n", output);
+            Assert.EndsWith(exit, output);
             Assert.Equal(0, run.ExitCode);
             Assert.True(File.Exists(run.SaveFile("Awards_Player1.xml")));
         }
@@ -39,22 +43,28 @@ namespace MotorHeat.Tests
         [Fact]
         public void SprintRaceRunsFromTheLoaderToTheResultsAndRetries()
         {
-            var run = new GameRun();
-            string output = run.Play(Script(ToMainMenu, ToRace,
-                new[] { "wait 1500", "screen", "wait 2000", "RightTrigger LeftThumbstickLeft 2000", "screen", "wait 70000", "screen", "X" }));
+            using var run = new GameRun();
+            string[] race = Script(ToMainMenu, ToRace,
+                new[] { "wait 1500", "screen", "wait 2000", "RightTrigger LeftThumbstickLeft 2000", "screen", "wait 70000", "screen" });
+            string output = run.Play(Script(race, new[] { "X" }));
             Assert.Contains("== LoadingSection\n== StageSection", output);
             Assert.Contains("-- screen: StageSection\n  2\n", output);
             Assert.Contains("  Time left\n  00:4", output);
             Assert.Contains("  Game Over\n  Distance ", output);
             Assert.Contains("(X) Retry", output);
             Assert.EndsWith("== LoadingSection\n", output);
-            Assert.Contains(";", File.ReadAllText(run.SaveFile("Highscores.txt")));
+            string score = Regex.Match(output, @"\n  Score ([0-9,]+)\n").Groups[1].Value.Replace(",", "");
+            Assert.Equal(score, File.ReadAllText(run.SaveFile("Highscores.txt")).Split(';')[1]);
+
+            // The same race, left with the button that the results name for Exit.
+            string leave = Regex.Match(output, @"\((\w+)\) Exit").Groups[1].Value;
+            Assert.EndsWith("== MainMenuSection\n", run.Play(Script(race, new[] { leave })));
         }
 
         [Fact]
         public void StartPausesTheRaceWhichResumesOrExitsToTheMainMenu()
         {
-            var run = new GameRun();
+            using var run = new GameRun();
             string output = run.Play(Script(ToMainMenu, ToRace,
                 new[] { "wait 4000", "Start", "screen", "B", "screen", "Start", "DPadDown", "A" }));
             Assert.Contains("  Paused\n  > Resume\n    Exit\n", output);
@@ -68,19 +78,22 @@ namespace MotorHeat.Tests
             // A race driven without a crash to level 9 (piped input plays with a fixed seed).
             var lines = new System.Collections.Generic.List<string>(File.ReadAllLines(Path.Combine(System.AppContext.BaseDirectory, "Data", "level9.script")));
             lines.AddRange(new[] { "A", "screen", "B" });
-            string output = new GameRun().Play(lines.ToArray());
+            using var run = new GameRun();
+            string output = run.Play(lines.ToArray());
             int stop = output.IndexOf("[dialog] Trial Over");
             Assert.True(stop > 0, output);
             string after = output.Substring(stop);
             Assert.Contains("[marketplace] nothing was sold", after);
             Assert.Contains("  Paused\n  > Resume\n    Exit\n  [dialog] Trial Over", after.Substring(after.IndexOf("[marketplace]")));
             Assert.EndsWith("== MainMenuSection\n", output);
+            // The race ended at the stop is recorded with its level: 9.
+            Assert.Equal("9", File.ReadAllText(run.SaveFile("Highscores.txt")).Split(';')[3]);
         }
 
         [Fact]
         public void SettingsAreKeptForTheNextStartAndUsedByTheRace()
         {
-            var run = new GameRun();
+            using var run = new GameRun();
             run.Play(Script(ToMainMenu, new[] { "DPadDown", "DPadDown", "A", "DPadLeft", "DPadDown", "DPadRight", "DPadDown", "DPadRight", "DPadDown", "DPadLeft", "B" }));
             string output = run.Play(Script(ToMainMenu, new[] { "DPadDown", "DPadDown", "A", "screen", "B" }, ToRace, new[] { "wait 3000", "screen" }));
             Assert.Contains("  > Sound: < 90%  >\n    Music: < 70%  >\n    Units: < Meters   \n    Vibration:   Off  >", output);
@@ -90,7 +103,7 @@ namespace MotorHeat.Tests
         [Fact]
         public void CustomizeSavesTheColoursAndPatternAndUnlocksItsAward()
         {
-            var run = new GameRun();
+            using var run = new GameRun();
             string output = run.Play(Script(ToMainMenu, new[] { "DPadDown", "A", "LeftThumbstickRight 500", "RightThumbstickDown 250", "X", "A" }));
             Assert.Contains("== CustomizeCarSection", output);
             Assert.Contains("[award] Player1: Award unlocked: That's My Ride", output);
@@ -105,7 +118,8 @@ namespace MotorHeat.Tests
         [Fact]
         public void ExtrasPageThroughHowToPlayCreditsAndOtherGames()
         {
-            string output = new GameRun().Play(Script(ToMainMenu, new[] { "DPadDown", "DPadDown", "DPadDown", "A",
+            using var run = new GameRun();
+            string output = run.Play(Script(ToMainMenu, new[] { "DPadDown", "DPadDown", "DPadDown", "A",
                 "A", "LeftThumbstickRight", "LeftThumbstickRight", "LeftThumbstickRight", "screen", "A",
                 "DPadDown", "DPadDown", "DPadDown", "A", "DPadDown", "DPadDown", "A", "screen", "B",
                 "DPadDown", "DPadDown", "DPadDown", "A", "A", "screen", "B", "screen" }));
@@ -119,7 +133,7 @@ namespace MotorHeat.Tests
         [Fact]
         public void FinishedRacesAreRecordedAndListedInHighScores()
         {
-            var run = new GameRun();
+            using var run = new GameRun();
             run.Play(Script(ToMainMenu, ToRace, new[] { "wait 3000", "RightTrigger 40000", "wait 40000" }));
             string output = run.Play(Script(ToMainMenu, ToRace, new[] { "wait 3000", "wait 60000", "A",
                 "DPadDown", "DPadDown", "DPadDown", "A", "DPadDown", "A", "screen", "B", "DPadLeft", "screen", "B" }));
@@ -131,10 +145,12 @@ namespace MotorHeat.Tests
         [Fact]
         public void AwardsAreKeptAcrossStartsAndListed()
         {
-            var run = new GameRun();
-            run.Play(Script(ToMainMenu, new[] { "DPadDown", "A", "A" }));
+            using var run = new GameRun();
+            // The customizing unlocks an award; the crash of the race counts towards another.
+            run.Play(Script(ToMainMenu, new[] { "DPadDown", "A", "A" }, ToRace, new[] { "wait 3000", "RightTrigger 5000" }));
             string output = run.Play(Script(ToMainMenu, new[] { "DPadDown", "DPadDown", "DPadDown", "A",
-                "DPadDown", "DPadDown", "DPadDown", "DPadDown", "A", "X", "X", "X", "X", "X", "screen", "B" }));
+                "DPadDown", "DPadDown", "DPadDown", "DPadDown", "A", "X", "X", "X", "X", "screen", "X", "screen", "B" }));
+            Assert.Contains("  Crash 100 times.\n    Progress: 1 / 100\n", output);
             Assert.Contains("  That's My Ride  [Unlocked]\n", output);
             Assert.Contains("  Booring  [Locked]\n", output);
             Assert.Contains("  (6/9)\n", output);

@@ -9,8 +9,13 @@ namespace MotorHeat.Tests
 {
     /// <summary>The branches of the menu jobs that a console run never takes: a failed load, an unsigned
     /// controller, a paid game.</summary>
-    public class MenuBranchTests
+    public class MenuBranchTests : System.IDisposable
     {
+        public void Dispose()
+        {
+            StartedGame.RemoveStorage();
+        }
+
         [Fact]
         public void AFailedStageLoadReturnsToTheMainMenu()
         {

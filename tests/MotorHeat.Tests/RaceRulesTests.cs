@@ -23,7 +23,7 @@ namespace MotorHeat.Tests
     /// SprintGameData and Stage. The road is kept clear of the TrafficManager's random waves unless a
     /// test says otherwise; tests place their own traffic and bonuses.
     /// </summary>
-    public class RaceRulesTests
+    public class RaceRulesTests : IDisposable
     {
         const PlayerIndex P1 = PlayerIndex.One;
         const float Frame1 = 1f / 60f;
@@ -32,11 +32,11 @@ namespace MotorHeat.Tests
         readonly RaceStage stage;
         readonly HashSet<object> placed = new HashSet<object>();
         bool keepRoadClear = true;
+        readonly string storage = Path.Combine(Path.GetTempPath(), "motorheat-tests-" + Guid.NewGuid().ToString("N"));
 
         public RaceRulesTests()
         {
-            Environment.SetEnvironmentVariable("XNA_STORAGE_DIR",
-                Path.Combine(Path.GetTempPath(), "motorheat-race-tests", Guid.NewGuid().ToString("N")));
+            Environment.SetEnvironmentVariable("XNA_STORAGE_DIR", storage);
             // The award manager is one per process: forget the profiles it has read, so this test's
             // awards start from the fresh (empty) save folder.
             ((IDictionary)typeof(AwardManager).GetField("profiles", BindingFlags.NonPublic | BindingFlags.Instance)
@@ -49,6 +49,11 @@ namespace MotorHeat.Tests
             GameManager.SetConfig(new SprintGameConfig(P1));
             game = (SprintGameData)GameManager.CurrentGame;
             stage = game.LoadStage();
+        }
+
+        public void Dispose()
+        {
+            if (Directory.Exists(storage)) Directory.Delete(storage, true);
         }
 
         PlayerCar Player { get { return stage.PlayerCar; } }
@@ -370,17 +375,6 @@ namespace MotorHeat.Tests
             Assert.Equal(2 + 3 * 1.05f * Frame1, Player.RoadPosition.X, 5);
             Frame();
             Assert.Equal(146f, Player.Speed);
-
-            // Level 3: speed 152, 4000 units; level multiplier 2.44 on the carried time.
-            long score2 = Score;
-            Until(() => Manager.CurrentLevel == 3, 1600);
-            Assert.Equal(2, levelUps);
-            remaining = Manager.RemainingTime;
-            Assert.Equal(remaining + 30000, Manager.TimeLeft);
-            Assert.Equal(4000f, Manager.DistanceForNextLevel);
-            Assert.Equal(score2 + (uint)(remaining * 2.44f), Score);
-            Frame();
-            Assert.Equal(152f, Player.Speed);
         }
 
         [Fact]

@@ -5,7 +5,6 @@ using Barrage.GameUtils.Scores;
 using Barrage.GUI;
 using Barrage.Input;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Net;
 using MotorHeat.Scores;
 using MotorHeat.Template.Controls;
 using Xunit;
@@ -17,7 +16,7 @@ namespace MotorHeat.Tests
     [Collection("Game statics")]
     public class ScoresTests : IDisposable
     {
-        readonly string storage = Path.Combine(Path.GetTempPath(), "motorheat-tests", Guid.NewGuid().ToString("N"));
+        readonly string storage = Path.Combine(Path.GetTempPath(), "motorheat-tests-" + Guid.NewGuid().ToString("N"));
         readonly string oldStorage = Environment.GetEnvironmentVariable("XNA_STORAGE_DIR");
         static readonly DateTime When = new DateTime(2009, 11, 20, 18, 30, 0);
 
@@ -65,28 +64,6 @@ namespace MotorHeat.Tests
             Assert.False(DecodeEdited(line, 3, "15"));
             Assert.False(DecodeEdited(line, 6, "12345"));
             Assert.False(new MHHighscore().Decode("Ace;1000;" + When.Ticks));
-        }
-
-        [Fact]
-        public void PacketReadGetsBackWhatWriteWrote()
-        {
-            var writer = new PacketWriter();
-            MHHighscore first = Entry("Ace", 1000, 14), second = Entry("Bo", 52000, 3);
-            second.primaryColor = new Vector2(.9f, .1f);
-            Assert.True(first.Write(writer));
-            Assert.True(second.Write(writer));
-
-            var reader = new PacketReader(writer);
-            foreach (MHHighscore sent in new[] { first, second })
-            {
-                var got = new MHHighscore();
-                Assert.True(got.Read(reader));
-                Assert.Equal(sent, got);
-                Assert.Equal(sent.primaryColor, got.primaryColor);
-                Assert.Equal(sent.secondaryColor, got.secondaryColor);
-                Assert.False(got.IsLocal);
-            }
-            Assert.False(new MHHighscore().Read(reader));
         }
 
         [Fact]

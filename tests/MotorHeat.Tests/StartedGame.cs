@@ -18,12 +18,18 @@ namespace MotorHeat.Tests
 
         public static MotorHeatGame Start()
         {
-            Storage = Path.Combine(Path.GetTempPath(), "motorheat-tests", Guid.NewGuid().ToString("N"));
+            Storage = Path.Combine(Path.GetTempPath(), "motorheat-tests-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("XNA_STORAGE_DIR", Storage);
             var game = new MotorHeatGame();
             new Engine(1280, 720, true, true, false).Run(game, new ConsoleController(new StringReader("wait 100\n"), false));
             game.NextGameSectionId = -1;
             return game;
+        }
+
+        /// <summary>Deletes the save data of the last start.</summary>
+        public static void RemoveStorage()
+        {
+            if (Directory.Exists(Storage)) Directory.Delete(Storage, true);
         }
 
         /// <summary>One frame with the buttons held, then one released.</summary>
