@@ -16,7 +16,7 @@ namespace MotorHeat.Tests
     [Collection("Game statics")]
     public class ConfigTests : IDisposable
     {
-        readonly string storage = Path.Combine(Path.GetTempPath(), "motorheat-tests-" + Guid.NewGuid().ToString("N"));
+        readonly string storage = GameRun.NewStorageDir();
         readonly string oldStorage = Environment.GetEnvironmentVariable("XNA_STORAGE_DIR");
 
         public ConfigTests()
@@ -31,7 +31,7 @@ namespace MotorHeat.Tests
             if (File.Exists(ConfigFile)) File.Delete(ConfigFile);
             GameConfig.LoadConfig();
             Environment.SetEnvironmentVariable("XNA_STORAGE_DIR", oldStorage);
-            if (Directory.Exists(storage)) Directory.Delete(storage, true);
+            GameRun.RemoveStorageDir(storage);
         }
 
         string ConfigFile { get { return Path.Combine(storage, MotorHeatGame.ContainerName, "config.xml"); } }

@@ -14,7 +14,7 @@ namespace MotorHeat.Tests
     /// </summary>
     sealed class GameRun : IDisposable
     {
-        public string StorageDir { get; } = Path.Combine(Path.GetTempPath(), "motorheat-tests-" + Guid.NewGuid().ToString("N"));
+        public string StorageDir { get; } = NewStorageDir();
 
         /// <summary>The exit code of the last run.</summary>
         public int ExitCode { get; private set; }
@@ -44,7 +44,19 @@ namespace MotorHeat.Tests
 
         public void Dispose()
         {
-            if (Directory.Exists(StorageDir)) Directory.Delete(StorageDir, true);
+            RemoveStorageDir(StorageDir);
+        }
+
+        /// <summary>A new folder under the temporary folder for a test's save data.</summary>
+        public static string NewStorageDir()
+        {
+            return Path.Combine(Path.GetTempPath(), "motorheat-tests-" + Guid.NewGuid().ToString("N"));
+        }
+
+        /// <summary>Deletes a test's save data folder with all it holds.</summary>
+        public static void RemoveStorageDir(string dir)
+        {
+            if (Directory.Exists(dir)) Directory.Delete(dir, true);
         }
 
         /// <summary>A file of the game's storage container.</summary>

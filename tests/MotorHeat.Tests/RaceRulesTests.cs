@@ -32,7 +32,7 @@ namespace MotorHeat.Tests
         readonly RaceStage stage;
         readonly HashSet<object> placed = new HashSet<object>();
         bool keepRoadClear = true;
-        readonly string storage = Path.Combine(Path.GetTempPath(), "motorheat-tests-" + Guid.NewGuid().ToString("N"));
+        readonly string storage = GameRun.NewStorageDir();
 
         public RaceRulesTests()
         {
@@ -53,7 +53,7 @@ namespace MotorHeat.Tests
 
         public void Dispose()
         {
-            if (Directory.Exists(storage)) Directory.Delete(storage, true);
+            GameRun.RemoveStorageDir(storage);
         }
 
         PlayerCar Player { get { return stage.PlayerCar; } }

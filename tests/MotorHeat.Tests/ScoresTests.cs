@@ -16,7 +16,7 @@ namespace MotorHeat.Tests
     [Collection("Game statics")]
     public class ScoresTests : IDisposable
     {
-        readonly string storage = Path.Combine(Path.GetTempPath(), "motorheat-tests-" + Guid.NewGuid().ToString("N"));
+        readonly string storage = GameRun.NewStorageDir();
         readonly string oldStorage = Environment.GetEnvironmentVariable("XNA_STORAGE_DIR");
         static readonly DateTime When = new DateTime(2009, 11, 20, 18, 30, 0);
 
@@ -29,7 +29,7 @@ namespace MotorHeat.Tests
         public void Dispose()
         {
             Environment.SetEnvironmentVariable("XNA_STORAGE_DIR", oldStorage);
-            if (Directory.Exists(storage)) Directory.Delete(storage, true);
+            GameRun.RemoveStorageDir(storage);
         }
 
         static MHHighscore Entry(string gamer, long score, uint level)

@@ -18,7 +18,7 @@ namespace MotorHeat.Tests
 
         public static MotorHeatGame Start()
         {
-            Storage = Path.Combine(Path.GetTempPath(), "motorheat-tests-" + Guid.NewGuid().ToString("N"));
+            Storage = GameRun.NewStorageDir();
             Environment.SetEnvironmentVariable("XNA_STORAGE_DIR", Storage);
             var game = new MotorHeatGame();
             new Engine(1280, 720, true, true, false).Run(game, new ConsoleController(new StringReader("wait 100\n"), false));
@@ -29,7 +29,7 @@ namespace MotorHeat.Tests
         /// <summary>Deletes the save data of the last start.</summary>
         public static void RemoveStorage()
         {
-            if (Directory.Exists(Storage)) Directory.Delete(Storage, true);
+            GameRun.RemoveStorageDir(Storage);
         }
 
         /// <summary>One frame with the buttons held, then one released.</summary>
