@@ -70,7 +70,7 @@ namespace MotorHeat.Sections
             foreach ( var gamer in Microsoft.Xna.Framework.GamerServices.Gamer.SignedInGamers )
             {
                 // Applied to every signed-in gamer each frame.
-                gamer.Presence.PresenceMode = GamerPresenceMode.Music;
+                gamer.Presence.PresenceMode = GamerPresenceMode.WatchingCredits;
             }
 
             base.MainLoop();

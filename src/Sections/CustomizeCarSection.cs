@@ -127,7 +127,7 @@ namespace MotorHeat.Sections
 
             foreach ( var gamer in Gamer.SignedInGamers )
             {
-                gamer.Presence.PresenceMode = GamerPresenceMode.InMenus;
+                gamer.Presence.PresenceMode = GamerPresenceMode.AtMenu;
             }
 
             base.MainLoop();

@@ -34,7 +34,7 @@ namespace MotorHeat.Template
             splatItem.Motion.Rotation = Quaternion.CreateFromAxisAngle(Vector3.UnitZ, GameMath.Random.NextFloat(-0.1f, 0.1f));
             this.addElement(splatItem);
 
-            text = new BasicText(GameTemplate.TitleFont, new TextDrawProperties(1f, Vector2.Zero, HorizontalAlignment.Centre), 40);
+            text = new BasicText(GameTemplate.TitleFont, new TextDrawProperties(1f, Vector2.Zero, HorizontalAlignment.Center), 40);
             Motion.Translation = new Vector3(0, Camera2D.PseudoBackBufferHeight * 0.4f, 0);
             this.layout = layout;
             text.Text = layout.Title;

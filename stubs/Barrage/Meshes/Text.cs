@@ -12,7 +12,6 @@ namespace Barrage.Meshes.Text
         Left,
         Center,
         Right,
-        Centre = Center,
     }
 
     public enum VerticalAlignment

@@ -9,13 +9,12 @@ namespace Microsoft.Xna.Framework.GamerServices
         ConfiguringSettings = 2,
         GoingSomewhereInMenus = 3,
         HowToPlay = 4,
-        InMenus = 5,
         Level = 6,
-        Music = 7,
         ReviewingAchievements = 8,
         Score = 9,
         TimeAttack = 10,
         WriteRanking = 11,
+        WatchingCredits = 12,
         InMotorheatMainMenu = 46,
     }
 }
