@@ -147,7 +147,7 @@ namespace MotorHeat.Tests
         {
             using var run = new GameRun();
             // The customizing unlocks an award; the crash of the race counts towards another.
-            run.Play(Script(ToMainMenu, new[] { "DPadDown", "A", "A" }, ToRace, new[] { "wait 3000", "RightTrigger 5000" }));
+            run.Play(Script(ToMainMenu, new[] { "DPadDown", "A", "A" }, ToRace, new[] { "wait 3000", "RightTrigger 8000" }));
             string output = run.Play(Script(ToMainMenu, new[] { "DPadDown", "DPadDown", "DPadDown", "A",
                 "DPadDown", "DPadDown", "DPadDown", "DPadDown", "A", "X", "X", "X", "X", "screen", "X", "screen", "B" }));
             Assert.Contains("  Crash 100 times.\n    Progress: 1 / 100\n", output);

@@ -353,6 +353,16 @@ namespace MotorHeat.Tests
         }
 
         [Fact]
+        public void SceneryOfAKindNeverSharesAPlaceFromTheFirstFrame()
+        {
+            // The car stands still until its first update: that must not make a zero gap.
+            Frames(3);
+            Assert.NotEmpty(stage.SceneryItems);
+            foreach (var kind in stage.SceneryItems.GroupBy(i => i.Type))
+                Assert.Equal(kind.Count(), kind.Select(i => i.RoadPositionY).Distinct().Count());
+        }
+
+        [Fact]
         public void EachLevelIsFasterLongerAndCarriesItsUnspentTimePlusThirtySecondsAndPaysItAsBonus()
         {
             float start = StartRace();

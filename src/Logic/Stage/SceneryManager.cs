@@ -60,11 +60,12 @@ namespace MotorHeat.Logic.Stage {
         private void Init () {
             // A low bpm places rare, widely spaced items such as signs and billboards. A bpm of
             // 180 places trees and stones densely.
-            spawners.Add ( new Spawner ( SceneryType.BigSign, 5, stage.PlayerCar.Speed ) );
-            spawners.Add ( new Spawner ( SceneryType.PalmTree, 180, stage.PlayerCar.Speed ) );
-            spawners.Add ( new Spawner ( SceneryType.Stones, 180, stage.PlayerCar.Speed ) );
-            spawners.Add ( new Spawner ( SceneryType.Billboard, 8, stage.PlayerCar.Speed ) );
-            spawners.Add ( new Spawner ( SceneryType.Billboard2, 8, stage.PlayerCar.Speed ) );
+            // The car stands still until its first update, so the first gaps use the level's speed.
+            spawners.Add ( new Spawner ( SceneryType.BigSign, 5, stage.TrafficManager.PlayerCarSpeed ) );
+            spawners.Add ( new Spawner ( SceneryType.PalmTree, 180, stage.TrafficManager.PlayerCarSpeed ) );
+            spawners.Add ( new Spawner ( SceneryType.Stones, 180, stage.TrafficManager.PlayerCarSpeed ) );
+            spawners.Add ( new Spawner ( SceneryType.Billboard, 8, stage.TrafficManager.PlayerCarSpeed ) );
+            spawners.Add ( new Spawner ( SceneryType.Billboard2, 8, stage.TrafficManager.PlayerCarSpeed ) );
         }
 
         public void Start () {
@@ -83,7 +84,8 @@ namespace MotorHeat.Logic.Stage {
                         // The item is placed at its planned road position, not at the player's
                         // position, so the spacing is independent of the frame rate.
                         stage.SpawnScenery ( spawner.SceneryType, spawner.NextAppearance );
-                        spawner.CalcNextAppearance ( stage.PlayerCar.RoadPosition.Y, stage.PlayerCar.Speed );
+                        // Never below the level's speed, so a car not yet moving gives no zero gap.
+                        spawner.CalcNextAppearance ( stage.PlayerCar.RoadPosition.Y, Math.Max ( stage.PlayerCar.Speed, stage.TrafficManager.PlayerCarSpeed ) );
                     }
                 }
             }
