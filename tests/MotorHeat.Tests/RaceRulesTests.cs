@@ -320,9 +320,12 @@ namespace MotorHeat.Tests
                 var fresh = stage.TrafficCars.Cast<Entity>().Concat(stage.BonusItems).Where(o => seen.Add(o))
                     .Select(o => Tuple.Create(o, o.RoadPosition.X, o.RoadPosition.Y - y)).ToList();
                 if (fresh.Count > 0) waves.Add(Tuple.Create(y, fresh));
-                Assert.False(stage.IsFinished, "the race ended before 2000 units");
+                // Seen, they leave the road, so that no crash ends the race early.
+                stage.TrafficCars.Clear();
+                stage.BonusItems.Clear();
+                Assert.False(stage.IsFinished, "the race ended before 2500 units");
                 Frame();
-            } while (Player.RoadPosition.Y < start + 2000);
+            } while (Player.RoadPosition.Y < start + 2500);
 
             Assert.Equal(start + 140f / 60, waves[0].Item1, 2);
             Assert.Contains(waves, w => w.Item1 >= start + 750);
@@ -342,7 +345,7 @@ namespace MotorHeat.Tests
                     Assert.InRange(c.Item2, 0, 4);
                     Assert.InRange(c.Item3, 420f, 580f);
                 }
-                if (early) Assert.Equal(cars.Count, cars.Select(c => c.Item2).Distinct().Count());
+                Assert.Equal(cars.Count, cars.Select(c => c.Item2).Distinct().Count());
                 // Gap = 60 * 140 / 60 bpm = 140 units, times 0.85 to 1.125; doubled past the quarter mark.
                 if (i + 1 < waves.Count)
                 {
