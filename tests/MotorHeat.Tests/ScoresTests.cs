@@ -5,6 +5,7 @@ using Barrage.GameUtils.Scores;
 using Barrage.GUI;
 using Barrage.Input;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
 using MotorHeat.Scores;
 using MotorHeat.Template.Controls;
 using Xunit;
@@ -105,6 +106,7 @@ namespace MotorHeat.Tests
                 var list = new HighScores(new Layout("", null));
                 list.CurrentOption = 0;
                 Assert.Equal(pages, list.PageCount);
+                Assert.Equal(HighScores.EntriesPerPage, list.GetEntries().Count);
                 list.goToFirstResult(PlayerIndex.One);
                 Assert.Equal(1, list.CurrentPage);
                 list.goToFirstResult(PlayerIndex.Two);
@@ -124,6 +126,38 @@ namespace MotorHeat.Tests
                 scores.LocalAggregateHighscores.AddRange(oldLocal);
                 scores.AggregateHighscores.Clear();
                 scores.AggregateHighscores.AddRange(oldWorld);
+            }
+        }
+
+        [Fact]
+        public void MainMenuRankComesBackAfterATrialSpell()
+        {
+            var world = MHP2PScoreManager.Instance.AggregateHighscores;
+            var oldWorld = new List<Highscore>(world);
+            var notifier = new ScoreNotifierItem(new ScoreNotifier(new Layout("", null)));
+            Func<string> shown = () =>
+            {
+                notifier.Update();
+                var lines = new List<string>();
+                notifier.DescribeScreen(lines);
+                return string.Join("|", lines);
+            };
+            try
+            {
+                world.Clear();
+                world.Add(Entry("Player1", 1000, 3));
+                Guide.SimulateTrialMode = false;
+                Assert.Equal("You are number 1|out of 1", shown());
+                Guide.SimulateTrialMode = true;
+                Assert.Equal("Trial version|out of 1", shown());
+                Guide.SimulateTrialMode = false;
+                Assert.Equal("You are number 1|out of 1", shown());
+            }
+            finally
+            {
+                Guide.SimulateTrialMode = true;
+                world.Clear();
+                world.AddRange(oldWorld);
             }
         }
 

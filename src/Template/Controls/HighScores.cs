@@ -51,9 +51,9 @@ namespace MotorHeat.Template.Controls
         public List<MHHighscore> GetEntries()
         {
             scoreList.Clear();
-            // Starts at the first entry of the current page and runs to scoreCount, so the last
-            // page can hold fewer than EntriesPerPage.
-            for (int i = currentPage * EntriesPerPage; i < scoreCount; i++)
+            // Starts at the first entry of the current page and runs to the page's end or to
+            // scoreCount, so the last page can hold fewer than EntriesPerPage.
+            for (int i = currentPage * EntriesPerPage; i < scoreCount && i < (currentPage + 1) * EntriesPerPage; i++)
                 scoreList.Add(scores[i]);
             return scoreList;
         }

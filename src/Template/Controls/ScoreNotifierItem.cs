@@ -58,8 +58,13 @@ namespace MotorHeat.Template.Controls
             // is shown instead.
             Highscore hs = notifier.CurrentPosition(out pos);
             int total = notifier.TotalCount;
-            // In trial mode the total line keeps whatever text it last held.
-            if (Microsoft.Xna.Framework.GamerServices.Guide.IsTrialMode) text.Text = "TRIAL_MODE".Translate();
+            // In trial mode the total line keeps whatever text it last held; the rank is written
+            // again once the trial ends.
+            if (Microsoft.Xna.Framework.GamerServices.Guide.IsTrialMode)
+            {
+                text.Text = "TRIAL_MODE".Translate();
+                lastPosition = -1;
+            }
             else if (hs != null)
             {
                 if (lastPosition != pos)
@@ -78,6 +83,7 @@ namespace MotorHeat.Template.Controls
             {
                 text.Text = LanguageManager.Texts["NOT_RANKED_YET"];
                 text2.Text = "";
+                lastPosition = lastTotalCount = -1;
             }
 
             base.DoUpdate();
