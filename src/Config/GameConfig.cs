@@ -121,8 +121,8 @@ namespace MotorHeat.Config
             GameConfig.soundVolume = 1f;
             GameConfig.highScoresWarningShown = false;
             GameConfig.language = LanguageManager.Language;
-            // Compared with upper-case "EN" while the ISO name is normally lower case.
-            GameConfig.metricalUnits = CultureInfo.CurrentCulture.TwoLetterISOLanguageName == "EN";
+            // The ISO name is lower case, so it is upper-cased before the comparison with "EN".
+            GameConfig.metricalUnits = CultureInfo.CurrentCulture.TwoLetterISOLanguageName.ToUpperInvariant() == "EN";
             GameConfig.vibrationEnabled = true;
             GameConfig.Graphics = new GraphicsSettings();
             // All the default values that can be loaded run here

@@ -34,9 +34,9 @@ namespace MotorHeat.Config
             AddItem(ConfigParameter.CreateVector2Parameter(COLOR_PRIMARY, new Vector2(0.628f, 0.235f)));
             AddItem(ConfigParameter.CreateVector2Parameter(COLOR_SECONDARY, new Vector2(0.1418f, 0.384f)));
             AddItem(ConfigParameter.CreateIntParameter(COLOR_PATTERN, 0));
-            // Defaults to true only when the current culture's two-letter language name equals
-            // "EN" exactly; the comparison is case-sensitive.
-            AddItem(ConfigParameter.CreateBoolParameter(METRICAL_UNITS, CultureInfo.CurrentCulture.TwoLetterISOLanguageName == "EN"));
+            // Defaults to true only when the current culture's two-letter language name is "EN",
+            // in any case.
+            AddItem(ConfigParameter.CreateBoolParameter(METRICAL_UNITS, CultureInfo.CurrentCulture.TwoLetterISOLanguageName.ToUpperInvariant() == "EN"));
         }
         #endregion
 

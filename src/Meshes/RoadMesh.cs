@@ -134,7 +134,7 @@ namespace MotorHeat.Meshes {
                 // The index range of the part gives the span of vertices it uses. Because indices
                 // rise row by row, the first and last index bound it.
                 int beginVertex = indicesBuffer[part.Begin];
-                int endVertex = indicesBuffer[part.Begin + part.Count - 1] - indicesBuffer[part.Begin];
+                int endVertex = indicesBuffer[part.Begin + part.Count - 1] - indicesBuffer[part.Begin] + 1;
                 Array.Copy ( vertexPositions, beginVertex, boundingSphereVertices, 0, endVertex );
 
                 // The unused tail is filled with the last vertex so positions left from the

@@ -218,7 +218,7 @@ namespace MotorHeat.Meshes
                     // uses, because the rows are laid out in increasing vertex order.
                     int begin = this.indicesBuffer[dp.Begin];
                     int end = this.indicesBuffer[dp.Begin + dp.Count-1];
-                    int count = end - begin;
+                    int count = end - begin + 1;
 
                     Array.Copy(this.vertexPositions, begin, this.boundingSphereVertices, 0, count);
                     // The fixed 1280-element array is padded with the part's last vertex, so

@@ -101,8 +101,8 @@ namespace MotorHeat.Scenes {
             //Light
             this.cubeMaps = new TextureCube[3];
 
-            // Clock time at construction; CurrentLevel adds elapsed game time to it.
-            baseMinutes = (float)DateTime.Now.TimeOfDay.TotalMinutes;
+            // Clock time when game time began; CurrentLevel adds elapsed game time to it.
+            baseMinutes = (float)DateTime.Now.TimeOfDay.TotalMinutes - Timer.DefaultTimer.TotalTimeSeconds / 60.0f;
 
             this.light = new Light(new Color(20, 20, 80));
             this.light.Motion.Translation = new Vector3(-300000, 200000, 300000);

@@ -63,10 +63,11 @@ namespace MotorHeat.Sections
             Selector vibration = Layout.GetControl(VibrationSelector) as Selector;
             vibration.OnInteraction += OnCancel;
 
-            vibration.OnChange += OnVibrationChange;
             vibration.addOption(0, LanguageManager.Texts["OFF"]);
             vibration.addOption(1, LanguageManager.Texts["ON"]);
             vibration.CurrentOption = GameConfig.VibrationEnabled ? 1 : 0;
+            // Attached after the initial option, so opening the screen gives no test rumble.
+            vibration.OnChange += OnVibrationChange;
         }
 
         void OnVibrationChange(Selector selectorChanged, int selection, string value)

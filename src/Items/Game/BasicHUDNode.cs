@@ -201,7 +201,6 @@ namespace MotorHeat.Items.Game
             if (stage.StageState == MotorHeat.Logic.Stage.StageState.Finished || stage.StageState == MotorHeat.Logic.Stage.StageState.Starting)
             {
                 Visible = false;
-                base.DoUpdate();
             }
             else Visible = true;
 

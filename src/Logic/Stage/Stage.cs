@@ -206,8 +206,8 @@ namespace MotorHeat.Logic.Stage
         public void Update ()
         {
             // The stage timer is still clocked while Crashed or Finished, though it is paused
-            // there.
-            if ( state != StageState.Paused )
+            // there. After Dispose there is no timer.
+            if ( state != StageState.Paused && stageTimer != null )
                 stageTimer.Clock();
 
             switch ( StageState )
@@ -236,8 +236,9 @@ namespace MotorHeat.Logic.Stage
 					
 				case StageState.Finished:
 					// Disabled every frame so no later call can re-enable control after the stage
-					// ends.
-					playerCar.Disable();
+					// ends; after Dispose there is no car.
+					if ( playerCar != null )
+						playerCar.Disable();
 					break;
 
                 case StageState.Paused:
