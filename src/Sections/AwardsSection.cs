@@ -19,9 +19,9 @@ namespace MotorHeat.Sections
 
         #region Properties
         /// <summary>
-        /// Returning goes to the section with id 9.
+        /// Returning goes to the Extras section.
         /// </summary>
-        public override int Id { get { return 16; } }
+        public override int Id { get { return GameSectionsId.Awards; } }
         #endregion
 
         public AwardsSection(PlayerIndex playerIndex) :
@@ -56,7 +56,7 @@ namespace MotorHeat.Sections
 
         private void Back()
         {
-            Engine.Game.NextGameSectionId = 9;
+            Engine.Game.NextGameSectionId = GameSectionsId.Extras;
         }
 
 

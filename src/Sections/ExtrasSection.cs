@@ -25,11 +25,12 @@ namespace MotorHeat.Sections
         public const string AwardsButton = "MainMenuGroup/Awards";
 
         /// <summary>
-        /// Section id 9; the buttons here switch to sections 10, 11, 13 and 14 by number.
+        /// The buttons here switch to the How to play, Other games, High scores and Credits sections
+        /// by id.
         /// </summary>
         public override int Id
         {
-            get { return 9; }
+            get { return GameSectionsId.Extras; }
         }
 
         public ExtrasSection()
@@ -70,22 +71,22 @@ namespace MotorHeat.Sections
 
         public void OtherGamesButtonClick(Button button, PlayerIndex whoPressed)
         {
-            Global.Engine.Game.NextGameSectionId = 11;
+            Global.Engine.Game.NextGameSectionId = GameSectionsId.OtherGames;
         }
 
         public void HighScoresButtonClick(Button button, PlayerIndex whoPressed)
         {
-            Global.Engine.Game.NextGameSectionId = 13;
+            Global.Engine.Game.NextGameSectionId = GameSectionsId.HighScores;
         }
 
         public void HowToPlayButtonClick(Button button, PlayerIndex whoPressed)
         {
-            Global.Engine.Game.NextGameSectionId = 10;
+            Global.Engine.Game.NextGameSectionId = GameSectionsId.GameInstructions;
         }
 
         public void CreditsButtonClick(Button button, PlayerIndex whoPressed)
         {
-                Global.Engine.Game.NextGameSectionId = 14;
+                Global.Engine.Game.NextGameSectionId = GameSectionsId.Credits;
         }
 
         public void AwardsButtonClick(Button button, PlayerIndex whoPressed)

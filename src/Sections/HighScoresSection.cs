@@ -27,7 +27,7 @@ namespace MotorHeat.Sections
 		#endregion
 
 		#region Properties
-		public override int Id { get { return 13; } }
+		public override int Id { get { return GameSectionsId.HighScores; } }
 		#endregion
 
 		#region Methods

@@ -37,7 +37,7 @@ namespace MotorHeat.Sections
 
         public override int Id             
         {
-	        get { return 6; }
+	        get { return GameSectionsId.LoadSection; }
 	    }
 
         private void OnInteraction()

@@ -25,7 +25,7 @@ namespace MotorHeat.Sections
     /// </summary>
     class MotorHeatSplashSection : SplashScreenSection
     {
-        public override int Id { get { return 3; } }
+        public override int Id { get { return GameSectionsId.Splash; } }
 
         const string SPLASH_TEXTURE = "GUI/MH_Splash";
 

@@ -102,7 +102,7 @@ namespace MotorHeat.Sections {
 
 		public override int Id {
 			get {
-				return 5;
+				return GameSectionsId.Playing;
 			}
 		}
 
@@ -208,13 +208,13 @@ namespace MotorHeat.Sections {
 
 		private void Finish(HUDScene.EFinishAction action) {
 			if(action == HUDScene.EFinishAction.Retry) {
-				// Retry goes straight to section 6 and skips the mode-based return below.
-				Engine.Game.NextGameSectionId = 6;
+				// Retry goes straight to the loading section and skips the mode-based return below.
+				Engine.Game.NextGameSectionId = GameSectionsId.LoadSection;
 				return;
 			}
 			switch(GameManager.GameMode) {
 				case GameMode.Sprint: {
-					Engine.Game.NextGameSectionId = 0;
+					Engine.Game.NextGameSectionId = GameSectionsId.MainMenu;
 					break;
 				}
 			}
