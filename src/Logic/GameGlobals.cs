@@ -29,7 +29,7 @@ namespace MotorHeat.Logic
         #region Level Globals
 
         public const float TurnSpeed = 3f;
-        public const float TrafficLangeChangeTime = 1000;
+        public const float TrafficLaneChangeTime = 1000;
         public const uint TrafficLaneChangeInterval = 750;
         public const float TrafficSpeed = 50;
         public const uint LevelDuration = 30000; // in ms

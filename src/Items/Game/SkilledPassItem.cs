@@ -7,6 +7,7 @@ using Barrage.GameUtils.Scores;
 using Barrage.Textures;
 using Barrage.Shaders;
 
+using MotorHeat.Logic;
 using MotorHeat.Logic.Stage;
 
 using Microsoft.Xna.Framework;
@@ -91,11 +92,11 @@ namespace MotorHeat.Items.Game
 
             // Only passes within one road unit sideways count. A gap below 0.75 is expert, and
             // 0.75 to 1.0 is good.
-            if (Math.Abs(distance) > 1.0f)
+            if (Math.Abs(distance) > GameGlobals.SkilledPassDistance)
                 return;
 
             // Expert or good pass
-            bool expert = Math.Abs(distance) < 0.75f;
+            bool expert = Math.Abs(distance) < GameGlobals.ExpertPassDistance;
 
             // The popup is put 0.6 to the side the traffic was on and one unit behind the player,
             // then raised by one unit.

@@ -68,7 +68,7 @@ namespace MotorHeat.Logic.Entities
                     break;
 
                 case BonusType.Score:
-                    Stage.AddExtraScore(500000);
+                    Stage.AddExtraScore(GameGlobals.ExtraScoreBonus);
 
                     break;
 
@@ -78,7 +78,7 @@ namespace MotorHeat.Logic.Entities
                     break;
 
                 case BonusType.Time:
-                    Stage.TrafficManager.AddExtraTime(10000);
+                    Stage.TrafficManager.AddExtraTime(GameGlobals.ExtraTimeBonus);
 
                     break;
             }

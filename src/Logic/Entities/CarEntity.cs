@@ -15,7 +15,7 @@ namespace MotorHeat.Logic.Entities
         {
             get
             {
-                return 5.6f;
+                return GameGlobals.CarLength;
             }
         }
 

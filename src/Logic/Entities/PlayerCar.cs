@@ -47,7 +47,7 @@ namespace MotorHeat.Logic.Entities
         }
         public void FillBoost()
         {
-            boostGauge = 4;
+            boostGauge = GameGlobals.ExtraBoostBonus;
         }
 
         public bool UsedBoost
@@ -138,10 +138,10 @@ namespace MotorHeat.Logic.Entities
             float b = 0;
             // A close pass within 0.75 lanes gives half a gauge, a pass within one lane gives
             // 0.15, anything wider counts but gives none.
-            if (f <= 0.75f)
-                b = 0.5f;   // always exactly the same move
-            else if (f <= 1)
-                b = 0.15f;  // different lane move
+            if (f <= GameGlobals.ExpertPassDistance)
+                b = GameGlobals.ExpertBoostIncrement;   // always exactly the same move
+            else if (f <= GameGlobals.SkilledPassDistance)
+                b = GameGlobals.SkilledBoostIncrement;  // different lane move
             // Max keeps a gauge already above 1, as after FillBoost, from being clamped down by a
             // pass.
             boostGauge = Math.Max(boostGauge, GameMath.Clamp(0, 1, boostGauge + b));
@@ -207,7 +207,7 @@ namespace MotorHeat.Logic.Entities
                     this.boostStart = this.Stage.Timer.TotalTime;
             }
             // Full boost gives 1.4 times the base traffic speed.
-            SetSpeed(this.Stage.TrafficManager.PlayerCarSpeed * (1 + boostLevel * 0.4f));
+            SetSpeed(this.Stage.TrafficManager.PlayerCarSpeed * (1 + boostLevel * GameGlobals.BoostSpeedMultiplier));
             if (MotorHeat.Config.GameConfig.VibrationEnabled)
                 gp.setVibration(0.2f * this.boostLevel);
         }
@@ -218,7 +218,7 @@ namespace MotorHeat.Logic.Entities
             if (direction.X != 0)
             {
                 float velocity =
-                    3 *
+                    GameGlobals.TurnSpeed *
                     this.Stage.TrafficManager.PlayerTurnFactor *
                     Timer.DefaultTimer.LastIntervalSeconds;
                 roadPosition.X += direction.X * velocity;
@@ -242,7 +242,7 @@ namespace MotorHeat.Logic.Entities
             // Every 1000 units alive adds 0.1; 5000 units gives a multiplier of 1.5.
             multiplier = 1 + (distanceAlive / 1000) * 0.1f;
             if (this.IsExtraMultiplier)
-                multiplier += 5;
+                multiplier += GameGlobals.ExtraMultiplierBonus;
         }
 
         #endregion

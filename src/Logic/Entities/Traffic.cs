@@ -87,7 +87,7 @@ namespace MotorHeat.Logic.Entities {
                     // Zero means no change is scheduled; the next one comes 600 to 900 ms later
                     // (750 × 0.8 to 1.2).
                     if (nextLaneChange == 0)
-                        nextLaneChange = Stage.Timer.TotalTime + (long)(GameMath.Random.NextFloat(0.8f, 1.2f) * 750.0f);
+                        nextLaneChange = Stage.Timer.TotalTime + (long)(GameMath.Random.NextFloat(0.8f, 1.2f) * GameGlobals.TrafficLaneChangeInterval);
 
 
                     if (Stage.Timer.TotalTime > nextLaneChange) {
@@ -111,13 +111,13 @@ namespace MotorHeat.Logic.Entities {
                     float changeEndX = (float)changeStartX + (lateralDirection ? 1 : -1);
 
                     // The change takes one second: delta goes 0 to 1 over 1000 ms of stage time.
-                    float delta = (float)(Stage.Timer.TotalTime - lastLaneChange) / 1000.0f; //percentage relative to 1 second
+                    float delta = (float)(Stage.Timer.TotalTime - lastLaneChange) / GameGlobals.TrafficLaneChangeTime; //percentage relative to 1 second
                     delta = GameMath.Clamp(0, 1, delta);
                     tmp_roadPositionX = GameMath.Interpolate((float)changeStartX, changeEndX, delta);
 
                     if (delta >= 1) {
                         isChanging = false;
-                        nextLaneChange = Stage.Timer.TotalTime + (long)(GameMath.Random.NextFloat(0.8f, 1.2f) * 750.0f);
+                        nextLaneChange = Stage.Timer.TotalTime + (long)(GameMath.Random.NextFloat(0.8f, 1.2f) * GameGlobals.TrafficLaneChangeInterval);
                     }
 
                     targetLane = lateralDirection ? 1 : -1;

@@ -16,9 +16,8 @@ namespace MotorHeat.Logic.Stage {
             }
 
             public bool ShouldSpawn ( float playerPosition ) {
-                // An item is due once its position comes within 12.5 * 64 = 800 road units ahead
-                // of the player.
-                return nextAppearance <= playerPosition + 12.5f * 64;
+                // An item is due once its position comes within 800 road units ahead of the player.
+                return nextAppearance <= playerPosition + GameGlobals.ScenerySpawnDistance;
             }
 
             private float currentBpm = 45;
@@ -30,7 +29,7 @@ namespace MotorHeat.Logic.Stage {
 
                 // Passing -800 leaves nextAppearance at one random gap past 0, because the player
                 // position is not read.
-                CalcNextAppearance ( -12.5f * 64, playerCarSpeed ); // Ask for a spawn correctly
+                CalcNextAppearance ( -GameGlobals.ScenerySpawnDistance, playerCarSpeed ); // Ask for a spawn correctly
             }
 
             public void CalcNextAppearance ( float playerPosition, float playerCarSpeed ) { // Playerposition is not used at the moment

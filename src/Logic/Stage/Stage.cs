@@ -343,7 +343,7 @@ namespace MotorHeat.Logic.Stage
 		public void SpawnTraffic( int lane, float speed, float yOffset, bool movingTraffic )
 		{
 			// Spawn
-			Traffic t = new Traffic( new Vector2( lane, playerCar.RoadPosition.Y + (float)500 + yOffset ), speed, movingTraffic );
+			Traffic t = new Traffic( new Vector2( lane, playerCar.RoadPosition.Y + GameGlobals.TrafficSpawnDistance + yOffset ), speed, movingTraffic );
             // Spawned 500 units ahead of the player plus yOffset, so a negative offset brings it
             // closer.
             t.SetStage( this );
@@ -356,7 +356,7 @@ namespace MotorHeat.Logic.Stage
         public void SpawnBonus( int lane, BonusType bonusType )
         {
             // Bonuses always appear exactly 500 units ahead of the player.
-            Bonus b = new Bonus( new Vector2( lane, playerCar.RoadPosition.Y + (float)500 ), bonusType );
+            Bonus b = new Bonus( new Vector2( lane, playerCar.RoadPosition.Y + GameGlobals.TrafficSpawnDistance ), bonusType );
             b.SetStage( this );
             bonusItems.Add( b );
         }
@@ -380,7 +380,7 @@ namespace MotorHeat.Logic.Stage
             foreach ( Traffic t in traffic )
             {
                 // Traffic is dropped 200 units behind the player; scenery lasts until 300.
-                if ( t.RoadPosition.Y < playerCar.RoadPosition.Y - 200 )
+                if ( t.RoadPosition.Y < playerCar.RoadPosition.Y - GameGlobals.TrafficRemoveDistance )
                     removePendingTraffic.Add( t );
             }
         }
@@ -393,7 +393,7 @@ namespace MotorHeat.Logic.Stage
             // Check bonus
             foreach ( Bonus b in bonusItems )
             {
-                if ( b.RoadPosition.Y < playerCar.RoadPosition.Y - 200 )
+                if ( b.RoadPosition.Y < playerCar.RoadPosition.Y - GameGlobals.TrafficRemoveDistance )
                     removePendingBonus.Add( b );
             }
         }
@@ -407,7 +407,7 @@ namespace MotorHeat.Logic.Stage
             foreach ( SceneryItem i in sceneryItems )
             {
                 // Scenery gets a longer margin than traffic and bonuses before it is dropped.
-                if ( i.RoadPositionY < playerCar.RoadPosition.Y - 300 )
+                if ( i.RoadPositionY < playerCar.RoadPosition.Y - GameGlobals.SceneryRemoveDistance )
                     removePendingScenery.Add( i );
             }
         }
@@ -671,7 +671,7 @@ namespace MotorHeat.Logic.Stage
 			// traffic.
 			playerCar.SetInvincible( true );
             // Each crash costs 10 seconds of the traffic manager's time.
-            trafficManager.SubtractTime( 10 * 1000 );
+            trafficManager.SubtractTime( GameGlobals.CrashTimeLost );
             stageTimer.Resume();
 		}
 

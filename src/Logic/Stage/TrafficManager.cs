@@ -53,7 +53,7 @@ namespace MotorHeat.Logic.Stage
             this.stage = stage;
             // Carried into the first level's limit by SetLevel, so level 1 gets 15000 + 30000 =
             // 45000 ms.
-            this.remainingTime = 15000; //15 seconds
+            this.remainingTime = GameGlobals.StartingTime; //15 seconds
             SetLevel(currentLevel);
         }
 
@@ -74,7 +74,7 @@ namespace MotorHeat.Logic.Stage
             this.distanceToAdvance = 3000f + 500f * (level - 1);
 
             // Unspent time from the previous level is added to a fresh 30000 ms.
-            this.timeLimit = this.remainingTime + 30000L; //30 seconds
+            this.timeLimit = this.remainingTime + GameGlobals.LevelDuration; //30 seconds
 
             CalcNextAppearance();
         }
@@ -149,14 +149,14 @@ namespace MotorHeat.Logic.Stage
                                     r++;
 
                             usedLanes.Insert(~usedLanes.BinarySearch(r), r);
-                            stage.SpawnTraffic(r, 50f, GameMath.Random.NextFloat(-80, 80), false);
+                            stage.SpawnTraffic(r, GameGlobals.TrafficSpeed, GameMath.Random.NextFloat(-80, 80), false);
                         }
                     }
                     else if (count == -1)
                     {
                         // A single special car spawns in any of the 5 lanes, with zero offset.
                         int r = GameMath.Random.Next(5);
-                        stage.SpawnTraffic(r, 50, 0, true);
+                        stage.SpawnTraffic(r, GameGlobals.TrafficSpeed, 0, true);
                     }
                     else
                     {
@@ -185,7 +185,7 @@ namespace MotorHeat.Logic.Stage
             // time lifts it back above.
             long t = TimeLeft;
 
-            if (t < 10000) //10 seconds
+            if (t < GameGlobals.HurryUpTime) //10 seconds
             {
                 if (hurryUpAvailable)
                 {

@@ -61,12 +61,12 @@ namespace MotorHeat.Logic.Mode.Sprint
                 case StageState.Playing:
                     if (Controls.LeftTrigger(config.PlayerIndex))
                         AwardManager.Instance.UnlockAward(config.PlayerIndex, "no_brakes_no_limits");
-                    // BoostTime is compared with 60000, so the award needs it over that value
-                    // while boost is active.
-                    if (Stage.PlayerCar.BoostLevel > 0 && Stage.PlayerCar.BoostTime > 60000)
+                    // The award needs BoostTime over Award_Turbocharged_Time while boost is
+                    // active.
+                    if (Stage.PlayerCar.BoostLevel > 0 && Stage.PlayerCar.BoostTime > GameGlobals.Award_Turbocharged_Time)
                         AwardManager.Instance.UnlockAward(config.PlayerIndex, "turbocharged");
                     // Multipliers from an extra bonus do not count towards this award.
-                    if (!Stage.PlayerCar.IsExtraMultiplier && Stage.PlayerCar.Multiplier >= 10)
+                    if (!Stage.PlayerCar.IsExtraMultiplier && Stage.PlayerCar.Multiplier >= GameGlobals.Award_NowDontCrash_Multiplier)
                         AwardManager.Instance.UnlockAward(config.PlayerIndex, "now_dont_crash");
                     break;
             }

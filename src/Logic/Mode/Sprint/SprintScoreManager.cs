@@ -71,9 +71,9 @@ namespace MotorHeat.Logic.Mode.Sprint
             // Drops crashes older than 30 seconds (30 * 1000 ms). The queue is never empty here
             // because the current crash was just enqueued. Example: crashes at 10s, 25s and 38s
             // stay at 38s, giving three, so bad_day unlocks.
-            while (crashes.Peek() < stage.Timer.TotalTime - 30 * 1000)
+            while (crashes.Peek() < stage.Timer.TotalTime - GameGlobals.Award_BadDay_Time_Milliseconds)
                 crashes.Dequeue();
-            if (crashes.Count >= 3)
+            if (crashes.Count >= GameGlobals.Award_BadDay_CrashCount)
                 AwardManager.Instance.UnlockAward(stage.PlayerCar.Owner, "bad_day");
             crashCount++;
             AwardManager.Instance.IncAwardProgress(stage.PlayerCar.Owner, "all_risks_insurance");
@@ -85,7 +85,7 @@ namespace MotorHeat.Logic.Mode.Sprint
         {
             // Bonus is remaining time times the level multiplier, so clearing a level with more
             // time left pays more.
-            uint extraScore = (uint)((stage.TrafficManager.RemainingTime * 1.0f) * GameGlobals.Score_LevelMultiplier(stage.TrafficManager.CurrentLevel));
+            uint extraScore = (uint)((stage.TrafficManager.RemainingTime * GameGlobals.Score_LevelUpTimeFactor) * GameGlobals.Score_LevelMultiplier(stage.TrafficManager.CurrentLevel));
             score += extraScore;
             Invoke(extraScore);
 
@@ -100,7 +100,7 @@ namespace MotorHeat.Logic.Mode.Sprint
                 AwardManager.Instance.UnlockAward(stage.PlayerCar.Owner, "starting_up");
             else if (stage.TrafficManager.CurrentLevel == 10)
             {
-                if (score >= 3000000)
+                if (score >= GameGlobals.Award_ScoreOMatic_ScoreCount)
                     AwardManager.Instance.UnlockAward(stage.PlayerCar.Owner, "score_o_matic");
                 if (crashCount == 0)
                     AwardManager.Instance.UnlockAward(stage.PlayerCar.Owner, "flawless");
@@ -120,8 +120,7 @@ namespace MotorHeat.Logic.Mode.Sprint
                     }
                 if (unlock)
                     AwardManager.Instance.UnlockAward(stage.PlayerCar.Owner, "natural");
-                // 8 * 60 * 1000 is eight minutes in milliseconds.
-                if (stage.Timer.TotalTime <= 8 * 60 * 1000)
+                if (stage.Timer.TotalTime <= GameGlobals.Award_Heated_TimeLimit)
                     AwardManager.Instance.UnlockAward(stage.PlayerCar.Owner, "heated");
             }
             else if (stage.TrafficManager.CurrentLevel == 21)
@@ -152,23 +151,23 @@ namespace MotorHeat.Logic.Mode.Sprint
             uint extraScore = 0;
             uint extraTime = 0;
 
-            if (lane > 1)
+            if (lane > GameGlobals.SkilledPassDistance)
             {
-                extraScore = 100;
+                extraScore = GameGlobals.Score_CarPassed;
             }
-            else if (lane > .75f)
+            else if (lane > GameGlobals.ExpertPassDistance)
             {
-                extraScore = 500;
+                extraScore = GameGlobals.Score_CarPassed_Skilled;
                 AwardManager.Instance.IncAwardProgress(stage.PlayerCar.Owner, "skilled_driver");
             }
             else
             {
                 expertCount++;
                 // Checked for exactly 100, so ace_driver unlock is attempted once per run.
-                if (expertCount == 100)
+                if (expertCount == GameGlobals.Award_AceDriver_ExpertCount)
                     AwardManager.Instance.UnlockAward(stage.PlayerCar.Owner, "ace_driver");
-                extraScore = 2000;
-                extraTime = 500;
+                extraScore = GameGlobals.Score_CarPassed_Expert;
+                extraTime = GameGlobals.ExpertTimeBonus;
                 AwardManager.Instance.IncAwardProgress(stage.PlayerCar.Owner, "expert_driver");
             }
 
