@@ -86,7 +86,7 @@ namespace MotorHeat.Meshes {
             // units past AdvancedOffset. The texture V coordinate equals sub, so the texture
             // repeats once per row.
             for ( int sub = STRIP_SUBDIVISIONS; sub < 144; sub++ ) {
-                RoadPoint roadPoint = stage.Road.GetPoint ( stage.Road.AdvancedOffset + sub * 250f / STRIP_SUBDIVISIONS );
+                RoadPoint roadPoint = stage.Road.GetPoint ( stage.Road.AdvancedOffset + sub * StripLength / STRIP_SUBDIVISIONS );
 
                 // Each row has 6 vertices: one on the left edge and five on the right side. The
                 // index stride of 6 below depends on this count.
@@ -101,7 +101,7 @@ namespace MotorHeat.Meshes {
             for ( int sy = 0; sy < 135; sy++ ) {
                 int current = sy * 6;
 
-                for ( int sx = 0; sx < 5; sx++ ) {
+                for ( int sx = 0; sx < Lanes; sx++ ) {
                     // Each quad forms two triangles from vertex k in this row and vertex k+6 in
                     // the next row, keeping the same winding order.
                     indicesBuffer[indicesCount + 0] = ( short ) ( current + sx + 0 );

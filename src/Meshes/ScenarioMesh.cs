@@ -112,7 +112,7 @@ namespace MotorHeat.Meshes
             // 31.25 road units. This gives 136 samples that reach 4500 units ahead.
             for (int i = STRIP_SUBDIVISIONS; i < 18 * STRIP_SUBDIVISIONS; i++)
             {
-                RoadPoint p = this.stage.Road.GetPoint(this.stage.Road.AdvancedOffset + i * 250f / STRIP_SUBDIVISIONS);
+                RoadPoint p = this.stage.Road.GetPoint(this.stage.Road.AdvancedOffset + i * StripLength / STRIP_SUBDIVISIONS);
 
                 // The 6-unit downward bias tilts the tangent so that the cross product with the
                 // road direction gives a slope normal for the banked sides.

@@ -248,7 +248,7 @@ namespace MotorHeat.Items.Game
                 lastNextUpdate = total;
                 // Meters are converted to miles at 0.0006213712 miles per meter. Example: 1609.344
                 // m gives 1.000 MI.
-                if (!GameConfig.MetricalUnits) nextLevel.Text = GameMath.FloatToString(dl * 0.0006213712f, "#,0.000") + " MI";
+                if (!GameConfig.MetricalUnits) nextLevel.Text = GameMath.FloatToString(dl * GameConfig.METER_TO_MILE, "#,0.000") + " MI";
                 else nextLevel.Text = GameMath.FloatToString(dl, "#,0") + " M";
             }
 

@@ -177,7 +177,7 @@ namespace MotorHeat.Items.Game
             // Road position Y is in metres; 0.00062137119 converts to miles, e.g. 5000 m shows as
             // 3.1 mi.
             if(!GameConfig.MetricalUnits)
-                advancedDistance.Text = String.Format("{0} mi", Barrage.Global.GameMath.FloatToString(stage.PlayerCar.RoadPosition.Y * 0.00062137119f, "#,0.0"));
+                advancedDistance.Text = String.Format("{0} mi", Barrage.Global.GameMath.FloatToString(stage.PlayerCar.RoadPosition.Y * GameConfig.METER_TO_MILE, "#,0.0"));
             else
                 advancedDistance.Text = String.Format("{0} Km", Barrage.Global.GameMath.FloatToString(stage.PlayerCar.RoadPosition.Y / 1000, "#,0.0"));
             
@@ -211,7 +211,7 @@ namespace MotorHeat.Items.Game
                 gameOverLoopAudio.Volume = GameMath.Damping(gameOverLoopAudio.Volume, 0.4f * GameMath.Interpolate(GameConfig.MusicVolume, 1, 0.5f), 0.1f);
 
                 long i = Barrage.Global.Timer.DefaultTimer.TotalTime;
-                uint firstPause = 3000;
+                uint firstPause = HUDScene.GameEndLingerTime;
 
                 // Phase two starts 3000 ms after Show: the title switches, the chart replaces the
                 // place banner, and the splat plays its pop again over 125 ms.

@@ -189,7 +189,7 @@ namespace MotorHeat.Items.Menu
 
                 if (delta > CHANGE_INTERVAL)
                 {
-                    ChangeNow(GameMath.Random.Next(39));
+                    ChangeNow(GameMath.Random.Next(POS_COUNT-1));
                 }
 
                 Vector3 nextYPR;

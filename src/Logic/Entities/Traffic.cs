@@ -58,8 +58,8 @@ namespace MotorHeat.Logic.Entities {
             else
                 color = GameMath.HSVtoRGB(new Vector3(GameMath.Random.NextFloat(), 0.4f, 1.5f));
 
-            // Picks one of the first three TrafficCarType values at random.
-            carType = (TrafficCarType)GameMath.Random.Next(3);
+            // Picks one of the TrafficCarType values before Count at random.
+            carType = (TrafficCarType)GameMath.Random.Next((int)TrafficCarType.Count);
         }
 
         /// <summary>

@@ -258,11 +258,11 @@ namespace MotorHeat.Logic.Stage
             {
                 // With 5 lanes of width 4 the road spans -10 to +10 around center; lane 0's left
                 // edge is at -2.5 * 4 = -10.
-                return this.center + this.right * (-2.5f + lane) * 4.0f;
+                return this.center + this.right * (-2.5f + lane) * LaneWidth;
             }
             public Vector3 RightSide(float lane)
             {
-                return this.center + this.right * (-2.5f + lane + 1) * 4.0f;
+                return this.center + this.right * (-2.5f + lane + 1) * LaneWidth;
             }
 
             public Vector3 Normal
@@ -285,7 +285,7 @@ namespace MotorHeat.Logic.Stage
             {
                 // Lane index to offset: lane 2 gives (2 + 0.5 - 2.5) * 4 = 0, the road center;
                 // lanes 0 and 4 give -8 and +8.
-                return this.center + this.right * (lane + 0.5f - 2.5f) * 4.0f;
+                return this.center + this.right * (lane + 0.5f - 2.5f) * LaneWidth;
             }
 
             public RoadPoint(ref Vector3 center, ref Vector3 forward,

@@ -55,7 +55,7 @@ namespace MotorHeat.Logic.Stage
                     switch (rot)
                     {
                         case 0:
-                            this.translation = new Vector3(4 * (left ? 1 : -1)*3.5f, 0, 0);
+                            this.translation = new Vector3(LaneWidth * (left ? 1 : -1)*3.5f, 0, 0);
                             this.scale = new Vector3(Global.GameMath.Random.NextFloat(0.75f, 1.5f));
                             break;
                         case 1:
@@ -77,14 +77,14 @@ namespace MotorHeat.Logic.Stage
                     switch (rot)
                     {
                         case 0:
-                            this.translation = new Vector3(4 * (left ? 1 : -1)*3.75f, 0f, 0);
+                            this.translation = new Vector3(LaneWidth * (left ? 1 : -1)*3.75f, 0f, 0);
                             this.scale = 2 * new Vector3(Global.GameMath.Random.NextFloat(0.75f, 1.5f));
                             break;
                         case 1:
                             // h both pushes the stones outward and raises them. For example, h = 1
                             // gives X = 4 * (2.5 + 10) = 50 and Y = 4.5, which follows the bank
                             // rising to MAX_HEIGHT.
-                            this.translation = new Vector3((left ? 1 : -1) * 4 * (2.5f + (1 + h) * 5), 
+                            this.translation = new Vector3((left ? 1 : -1) * LaneWidth * (2.5f + (1 + h) * 5), 
                                 Global.GameMath.Interpolate(0f, 9f, h / 2), 0f);
                             this.scale = new Vector3((5.5f + h/2) * Global.GameMath.Random.NextFloat(0.75f, 1.5f));
                             break;
@@ -101,11 +101,11 @@ namespace MotorHeat.Logic.Stage
                     switch (rot)
                     {
                         case 0:
-                            this.translation = new Vector3(4 * (left ? 1 : -1) * 4.25f, 0f, 0);
+                            this.translation = new Vector3(LaneWidth * (left ? 1 : -1) * 4.25f, 0f, 0);
                             this.scale = 1.7f * new Vector3(1f, 1f, 1f);
                             break;
                         case 1:
-                            this.translation = new Vector3((left ? 1 : -1) * 4 * (2.5f + (1 + h) * 5),
+                            this.translation = new Vector3((left ? 1 : -1) * LaneWidth * (2.5f + (1 + h) * 5),
                                 Global.GameMath.Interpolate(0f, 11.5f, h / 2), 0f);
                             this.scale = 1.7f * new Vector3(1f, 1f, 1f);
                             break;

@@ -142,7 +142,7 @@ namespace MotorHeat.Logic.Stage
                             // Picks among the 5 - i lanes not yet taken, then shifts r past each
                             // used lane so lanes within one wave never repeat. usedLanes is kept in
                             // ascending order, so that shifting lands on a free lane.
-                            int r = GameMath.Random.Next(5 - i);
+                            int r = GameMath.Random.Next(Road.Lanes - i);
 
                             for (int j = 0; j < usedLanes.Count; j++)
                                 if (r >= usedLanes[j])
@@ -155,15 +155,14 @@ namespace MotorHeat.Logic.Stage
                     else if (count == -1)
                     {
                         // A single special car spawns in any of the 5 lanes, with zero offset.
-                        int r = GameMath.Random.Next(5);
+                        int r = GameMath.Random.Next(Road.Lanes);
                         stage.SpawnTraffic(r, GameGlobals.TrafficSpeed, 0, true);
                     }
                     else
                     {
-                        int r = GameMath.Random.Next(5);
-                        // The bonus type is cast from 0..4, so BonusType needs at least five
-                        // values.
-                        stage.SpawnBonus(r, (BonusType)GameMath.Random.Next(5));
+                        int r = GameMath.Random.Next(Road.Lanes);
+                        // The bonus type is drawn from the values before Count.
+                        stage.SpawnBonus(r, (BonusType)GameMath.Random.Next((int)BonusType.Count));
                     }
 
 

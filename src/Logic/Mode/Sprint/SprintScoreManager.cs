@@ -25,7 +25,7 @@ namespace MotorHeat.Logic.Mode.Sprint
         /// One flag per bonus type, indexed by BonusType, so BonusType values must stay in 0..4 or
         /// the indexer throws.
         /// </summary>
-        private BitArray bitArray = new BitArray(5);
+        private BitArray bitArray = new BitArray((int)BonusType.Count);
 
         private uint crashCount = 0;
 
