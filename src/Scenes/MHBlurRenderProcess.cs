@@ -101,7 +101,6 @@ namespace MotorHeat.Scenes
 
         protected void UpdateBlur()
         {
-            float currentBlur = blurAmount;
             float targetBlur = 0f;
             if (stage.StageState == StageState.Crashed)
                 targetBlur = 0.095f;
@@ -109,7 +108,7 @@ namespace MotorHeat.Scenes
                 targetBlur = stage.PlayerCar.BoostLevel * 0.035f;
             // Damping eases towards the target each frame; with boost level 2 the target is 0.07,
             // and a crash aims at 0.095 whatever the boost.
-            blurAmount = GameMath.Damping(currentBlur, targetBlur, 0.9f);
+            blurAmount = GameMath.Damping(blurAmount, targetBlur, 0.9f);
 
             if (stage.StageState == StageState.Crashed)
             {

@@ -229,7 +229,7 @@ namespace MotorHeat.Scenes
             fogColor = Color.Green;
 
             //  Adding some light to this scene.
-            light = new Light(new Color((byte)20, (byte)20, (byte)80));
+            light = new Light(new Color(20, 20, 80));
             currentLightColor = Vector3.One;
             light.Motion.Translation = new Vector3(0, 300000, -200000);
             light.Attenuation = new Vector3(1, 0, 0);

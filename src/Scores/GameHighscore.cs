@@ -35,9 +35,7 @@ namespace MotorHeat.Scores
 
         protected override bool DoDecode(string[] data)
         {
-            bool result = base.DoDecode(data);
-
-            if (!result)
+            if (!base.DoDecode(data))
                 return false;
 
 

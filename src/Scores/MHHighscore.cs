@@ -40,8 +40,7 @@ namespace MotorHeat.Scores {
         }
 
         protected override bool Decode(string[] data) {
-            bool baseD = base.Decode(data);
-            if (!baseD)
+            if (!base.Decode(data))
                 return false;
 
             if (data.Length < 6)
@@ -70,11 +69,10 @@ namespace MotorHeat.Scores {
         /// </summary>
         public override bool Write(PacketWriter wr) {
             try {
-                bool baseW = base.Write(wr);
-                if (!baseW)
+                if (!base.Write(wr))
                     return false;
 
-                wr.Write((uint)this.MaxLevel);
+                wr.Write(this.MaxLevel);
 
                 wr.Write(this.primaryColor);
                 wr.Write(this.secondaryColor);
@@ -88,11 +86,10 @@ namespace MotorHeat.Scores {
 
         public override bool Read(PacketReader rd) {
             try {
-                bool baseR = base.Read(rd);
-                if (!baseR)
+                if (!base.Read(rd))
                     return false;
 
-                this.MaxLevel = (uint)rd.ReadUInt32();
+                this.MaxLevel = rd.ReadUInt32();
 
                 this.primaryColor = rd.ReadVector2();
                 this.secondaryColor = rd.ReadVector2();

@@ -117,7 +117,7 @@ namespace MotorHeat.Sections {
 			switch(GameManager.GameMode) {
 				case GameMode.Sprint: {
 					HUDScene = new SprintHUDScene(stage);
-					((SprintHUDScene)HUDScene).OnFinishConfirm += OnFinishConfirm;
+					HUDScene.OnFinishConfirm += OnFinishConfirm;
 					HUDScene.RoadCamera = scene.RoadCamera;
 					break;
 				}
@@ -140,7 +140,6 @@ namespace MotorHeat.Sections {
 		/// finally the HUD, pause layout and awards composed over the bloom result.
 		/// </summary>
 		protected override void initRenderProcesses() {
-			Scene trackScene = scene;
 			Scene reflectedScene = scene.GetSubScene();
 
 			//CubeMap

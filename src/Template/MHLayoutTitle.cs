@@ -29,7 +29,7 @@ namespace MotorHeat.Template
 
         public MHLayoutTitle(Layout layout)
         {
-            splatItem = new Item(new Sized2DRectangleMesh(new Vector2(275, 64), (Texture2D)TextureManager.Textures["GUI/Menu_SelectedItem"]));
+            splatItem = new Item(new Sized2DRectangleMesh(new Vector2(275, 64), TextureManager.Textures["GUI/Menu_SelectedItem"]));
             // Gives a random tilt of up to 0.1 radian either way.
             splatItem.Motion.Rotation = Quaternion.CreateFromAxisAngle(Vector3.UnitZ, GameMath.Random.NextFloat(-0.1f, 0.1f));
             this.addElement(splatItem);

@@ -93,8 +93,8 @@ namespace MotorHeat.Template
                 {
                     // Scale falls from 1.5 to 1 for the highlight and 1.25 to 1 for the item;
                     // halfway through, the highlight is at 1.25.
-                    this.buttonItem.Transform.Scale = new Vector3(GameMath.Interpolate(1.5f, 1f, (float)(Timer.DefaultTimer.TotalTime - lastFocusChange) / 125f));
-                    this.Transform.Scale = new Vector3(GameMath.Interpolate(1.25f, 1f, (float)(Timer.DefaultTimer.TotalTime - lastFocusChange) / 125f));
+                    this.buttonItem.Transform.Scale = new Vector3(GameMath.Interpolate(1.5f, 1f, (Timer.DefaultTimer.TotalTime - lastFocusChange) / 125f));
+                    this.Transform.Scale = new Vector3(GameMath.Interpolate(1.25f, 1f, (Timer.DefaultTimer.TotalTime - lastFocusChange) / 125f));
                 }
             }
             else

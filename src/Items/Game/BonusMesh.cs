@@ -71,8 +71,7 @@ namespace MotorHeat.Items.Game
             foreach (var mesh in bonusMeshes) mesh.ClearInstances();
             foreach (BonusData bonus in bonusData)
             {
-                Matrix matrix = bonus.matrix;
-                temporalMotion.Matrix = matrix;
+                temporalMotion.Matrix = bonus.matrix;
                 temporalMotion.Update();
                 // The shadow is added at the unrotated ground pose before the pickup's spin and
                 // lift are applied.

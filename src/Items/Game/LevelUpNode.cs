@@ -131,8 +131,8 @@ namespace MotorHeat.Items.Game {
                     splatItem.Motion.Scale = new Vector3(2);
                     Motion.Scale = Vector3.One;
                 } else {
-                    splatItem.Motion.Scale = new Vector3(GameMath.Interpolate(3, 2, (float)(stage.Timer.TotalTime - lastLevelPassed) / 125.0f));
-                    Motion.Scale = new Vector3(GameMath.Interpolate(1.25f, 1, (float)(stage.Timer.TotalTime - lastLevelPassed) / 125.0f));
+                    splatItem.Motion.Scale = new Vector3(GameMath.Interpolate(3, 2, (stage.Timer.TotalTime - lastLevelPassed) / 125.0f));
+                    Motion.Scale = new Vector3(GameMath.Interpolate(1.25f, 1, (stage.Timer.TotalTime - lastLevelPassed) / 125.0f));
                 }
 
                 if (stage.Timer.TotalTime - lastLevelPassed > 2000) {

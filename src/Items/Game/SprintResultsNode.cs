@@ -170,8 +170,6 @@ namespace MotorHeat.Items.Game
                 finishPlace.Text = Barrage.Global.GameMath.IntToString(position, "#,0") + " " + Global.GameMath.OrdinalFor(position).ToUpper();
             }
 
-            SprintGameConfig config = (SprintGameConfig)GameManager.CurrentConfig;
-
             score.Text = Barrage.Global.GameMath.LongToString(scoreManager.CurrentScore, "#,0");
 
             // Road position Y is in metres; 0.00062137119 converts to miles, e.g. 5000 m shows as
@@ -261,7 +259,6 @@ namespace MotorHeat.Items.Game
                 // race cannot skip the results; until then the prompts are fully transparent.
                 if (Barrage.Global.Timer.DefaultTimer.TotalTime > showTime + firstPause)
                 {
-                    SprintGameData game = (SprintGameData)GameManager.CurrentGame;
                     buttonsText.Diffuse = Microsoft.Xna.Framework.Graphics.Color.White;
                     // With no listener attached, retry and continue are ignored and notify is not
                     // offered either.

@@ -230,8 +230,6 @@ namespace MotorHeat.Items.Menu
 
             Vector3 forward = Vector3.Normalize(new Vector3(mat.M31, mat.M32, mat.M33));
 
-            Vector3 side = Vector3.Normalize(new Vector3(mat.M11, mat.M12, mat.M13));
-
             // The camera sits radius units behind along its own forward axis, raised 0.35 so it
             // looks slightly above the car's origin.
             position = carNode.Motion.Translation - forward * radius + new Vector3(0, 0.35f, 0);

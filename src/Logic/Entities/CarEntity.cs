@@ -42,8 +42,6 @@ namespace MotorHeat.Logic.Entities
 
                 Vector3 left = rp.GetPosition(this.roadPosition.X);
                 Vector3 right = rp_next.GetPosition(aimPoint.X);
-                float yaw = rp_next.yaw;
-                float roll = rp_next.roll;
 
                 Vector3 forward = 
                     Vector3.Normalize(right - left);

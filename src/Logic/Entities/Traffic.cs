@@ -108,12 +108,12 @@ namespace MotorHeat.Logic.Entities {
                 float targetLane = 0;
                 float tmp_roadPositionX = roadPosition.X;
                 if (isChanging) {
-                    float changeEndX = (float)changeStartX + (lateralDirection ? 1 : -1);
+                    float changeEndX = changeStartX + (lateralDirection ? 1 : -1);
 
                     // The change takes one second: delta goes 0 to 1 over 1000 ms of stage time.
-                    float delta = (float)(Stage.Timer.TotalTime - lastLaneChange) / GameGlobals.TrafficLaneChangeTime; //percentage relative to 1 second
+                    float delta = (Stage.Timer.TotalTime - lastLaneChange) / GameGlobals.TrafficLaneChangeTime; //percentage relative to 1 second
                     delta = GameMath.Clamp(0, 1, delta);
-                    tmp_roadPositionX = GameMath.Interpolate((float)changeStartX, changeEndX, delta);
+                    tmp_roadPositionX = GameMath.Interpolate(changeStartX, changeEndX, delta);
 
                     if (delta >= 1) {
                         isChanging = false;

@@ -237,8 +237,7 @@ namespace MotorHeat.Logic.Stage
 
         public static Road LoadRoad()
         {
-            Road road = new Road();
-            return road;
+            return new Road();
         }
 
         /// <summary>

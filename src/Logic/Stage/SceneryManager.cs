@@ -73,9 +73,6 @@ namespace MotorHeat.Logic.Stage {
 
         public void Update () {
             if ( state == ManagerState.Active ) {
-                long totaltimeInClock = stage.Timer.TotalTime; 
-                
-
                 foreach ( Spawner spawner in spawners ) {
                     // Each spawner places at most one item per Update. If several appearances fall
                     // due at once, they are emitted over the following frames.

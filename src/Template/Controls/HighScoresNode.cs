@@ -143,13 +143,11 @@ namespace MotorHeat.Template.Controls
 
                     // In the global table, the local player's own scores use the title colour and
                     // all others are white. The score and level take the same colour.
-                    var tempcolor = ((Mesh)entry.gamertag).Diffuse = (selector.IsGlobal && highscore.IsLocal) ?
+                    var rowColor = entry.gamertag.Diffuse = (selector.IsGlobal && highscore.IsLocal) ?
                         GameTemplate.DialogTitleColor : Color.White;
 
-                    var topStockColor = tempcolor;
-
-                    ((Mesh)entry.score).Diffuse = topStockColor;
-                    ((Mesh)entry.level).Diffuse = topStockColor;
+                    entry.score.Diffuse = rowColor;
+                    entry.level.Diffuse = rowColor;
 
                     // The swatch shader takes the car's primary colour from Diffuse and its
                     // secondary colour from Specular.

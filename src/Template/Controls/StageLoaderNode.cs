@@ -27,11 +27,11 @@ namespace MotorHeat.Template.Controls {
 
             // Title sits 100 units above the panel centre; its text is chosen below from the saved
             // score.
-            TextMesh title = new TextMesh(GameTemplate.StandardFont, new TextDrawProperties(1f, (Vector2) Vector2.UnitY *100, HorizontalAlignment.Center), 40);
+            TextMesh title = new TextMesh(GameTemplate.StandardFont, new TextDrawProperties(1f, Vector2.UnitY *100, HorizontalAlignment.Center), 40);
             title.FirstMaterial.Diffuse = GameTemplate.DialogTitleColor;
             background.addMesh(title);
 
-            Barrage.Meshes.Text.TextBoxMesh text = new Barrage.Meshes.Text.TextBoxMesh(GameTemplate.StandardFont, new TextBoxDrawProperties(HorizontalAlignment.Left, (Vector2) new Vector2(380, 165), 1, VerticalAlignment.Center, -Vector2.UnitY * 10));
+            Barrage.Meshes.Text.TextBoxMesh text = new Barrage.Meshes.Text.TextBoxMesh(GameTemplate.StandardFont, new TextBoxDrawProperties(HorizontalAlignment.Left, new Vector2(380, 165), 1, VerticalAlignment.Center, -Vector2.UnitY * 10));
 
             uint ranking;
             // ranking is zero-based, hence the +1 when displayed.

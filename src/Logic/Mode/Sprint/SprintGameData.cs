@@ -44,8 +44,7 @@ namespace MotorHeat.Logic.Mode.Sprint
         {
 
             
-            StageParameters sp = new StageParameters(config.PlayerIndex);
-            StageLoader.StageParameters = sp;
+            StageLoader.StageParameters = new StageParameters(config.PlayerIndex);
         }
         public override void Update()
         {
@@ -143,8 +142,7 @@ namespace MotorHeat.Logic.Mode.Sprint
 
         public long CurrentScore()
         {
-            long score = scoreManager.CurrentScore;
-            return score;
+            return scoreManager.CurrentScore;
         }
 
         #endregion

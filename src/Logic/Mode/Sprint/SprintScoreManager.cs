@@ -173,7 +173,7 @@ namespace MotorHeat.Logic.Mode.Sprint
 
             // Example: an expert pass of 2000 at multiplier 1.5 and level multiplier 2 gives 6000.
             // The cast to uint drops any fraction.
-            extraScore = (uint)(Multiplier * (float)extraScore * GameGlobals.Score_LevelMultiplier(stage.TrafficManager.CurrentLevel));
+            extraScore = (uint)(Multiplier * extraScore * GameGlobals.Score_LevelMultiplier(stage.TrafficManager.CurrentLevel));
 
             // Called even when extraTime is 0.
             stage.TrafficManager.AddExtraTime(extraTime);
