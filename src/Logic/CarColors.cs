@@ -92,16 +92,16 @@ namespace MotorHeat.Logic
         /// <summary>
         /// Obtiene un color de HSV.
         /// </summary>
-        /// <param name="rangeValue">El Hue del color.</param>
+        /// <param name="hue">El Hue del color.</param>
         /// <param name="saturation">La saturación</param>
         /// <param name="luma">Y la claridad(brillo).</param>
         /// <returns>El color indicado por los parámetros.</returns>
-        public static Color GetColor(float rangeValue, float saturation, float luma)
+        public static Color GetColor(float hue, float saturation, float luma)
         {
             // Hue wraps, so 1.25 is the same as 0.25; brightness is clamped to 0..2.
-            rangeValue = GameMath.Mod(rangeValue, 1f);
+            hue = GameMath.Mod(hue, 1f);
             luma = GameMath.Clamp(0f, 2f, luma);
-            return GameMath.HSVtoRGB(new Vector3(rangeValue, saturation, luma));
+            return GameMath.HSVtoRGB(new Vector3(hue, saturation, luma));
         }
 
 

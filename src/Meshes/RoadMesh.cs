@@ -134,13 +134,13 @@ namespace MotorHeat.Meshes {
                 // The index range of the part gives the span of vertices it uses. Because indices
                 // rise row by row, the first and last index bound it.
                 int beginVertex = indicesBuffer[part.Begin];
-                int endVertex = indicesBuffer[part.Begin + part.Count - 1] - indicesBuffer[part.Begin] + 1;
-                Array.Copy ( vertexPositions, beginVertex, boundingSphereVertices, 0, endVertex );
+                int vertexCount = indicesBuffer[part.Begin + part.Count - 1] - indicesBuffer[part.Begin] + 1;
+                Array.Copy ( vertexPositions, beginVertex, boundingSphereVertices, 0, vertexCount );
 
                 // The unused tail is filled with the last vertex so positions left from the
                 // previous part cannot widen this sphere.
-                for ( int i = endVertex; i < 800; i++ ) {
-                    boundingSphereVertices[i] = vertexPositions[beginVertex + endVertex - 1];
+                for ( int i = vertexCount; i < 800; i++ ) {
+                    boundingSphereVertices[i] = vertexPositions[beginVertex + vertexCount - 1];
                 }
 
                 boundingSpheres.Add ( BoundingSphere.CreateFromPoints ( boundingSphereVertices ) );

@@ -117,18 +117,18 @@ namespace MotorHeat.Meshes
                 // The 6-unit downward bias tilts the tangent so that the cross product with the
                 // road direction gives a slope normal for the banked sides.
                 Vector3 forward = p.LeftSide(1) - p.LeftSide(0) - 6*Vector3.UnitY;
-                Vector3 sideForward = Vector3.Cross(forward, p.forward);
-                sideForward.Normalize();
+                Vector3 leftNormal = Vector3.Cross(forward, p.forward);
+                leftNormal.Normalize();
                 // The right side's normal is the left normal mirrored in X and Z.
-                Vector3 sideForward2 = sideForward * new Vector3(-1, 1, -1);
-                sideForward2.Normalize();
+                Vector3 rightNormal = leftNormal * new Vector3(-1, 1, -1);
+                rightNormal.Normalize();
 
                 Vector3 from;
                 //Left pad
 
                 from = p.RightSide(-LANE_WIDTH * 4);
                 from.Y += MAX_HEIGHT;
-                verticesBuffer[verticesIndex++] = new VertexNormalMap(from, new Vector2(0, i), sideForward, forward, p.forward);
+                verticesBuffer[verticesIndex++] = new VertexNormalMap(from, new Vector2(0, i), leftNormal, forward, p.forward);
 
                 //Left side
                 for (int j = 0; j < 3; j++)
@@ -138,7 +138,7 @@ namespace MotorHeat.Meshes
                     // the inner vertex. The inner vertex is 1 unit outside the road edge so it
                     // does not overlap the road surface.
                     from.Y += Global.GameMath.Interpolate(MAX_HEIGHT, 0f, j / 2f);
-                    verticesBuffer[verticesIndex++] = new VertexNormalMap(from, new Vector2(j + 1, i), sideForward, forward, p.forward);
+                    verticesBuffer[verticesIndex++] = new VertexNormalMap(from, new Vector2(j + 1, i), leftNormal, forward, p.forward);
                 }
 
                 from = p.RightSide(-1);
@@ -152,13 +152,13 @@ namespace MotorHeat.Meshes
                 {
                     from = p.LeftSide(LANE_WIDTH + (j + 1) * LANE_WIDTH);
                     from.Y += Global.GameMath.Interpolate(0f, MAX_HEIGHT, j / 2f);
-                    verticesBuffer[verticesIndex++] = new VertexNormalMap(from, new Vector2(j + 1, i), sideForward2, forward, p.forward);
+                    verticesBuffer[verticesIndex++] = new VertexNormalMap(from, new Vector2(j + 1, i), rightNormal, forward, p.forward);
                 }
 
                 //Right pad
                 from = p.LeftSide(LANE_WIDTH * (LATERAL_LANES+1));
                 from.Y += MAX_HEIGHT;
-                verticesBuffer[verticesIndex++] = new VertexNormalMap(from, new Vector2(LATERAL_LANES, i), sideForward2, forward, p.forward);
+                verticesBuffer[verticesIndex++] = new VertexNormalMap(from, new Vector2(LATERAL_LANES, i), rightNormal, forward, p.forward);
             }
 
             for (int i = 0; i < 17 * STRIP_SUBDIVISIONS - 1; i++)

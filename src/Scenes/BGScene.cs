@@ -199,7 +199,7 @@ namespace MotorHeat.Scenes {
             // Only the first build snaps the lighting and cubemap to the current level; later
             // builds keep the static values so the fade goes on without a jump.
             if (firstTime) {
-                StageScene.GetLightingConditions(CurrentLevel, out lightTranslation, out currentLightColor, out float tm, out float depth, out Vector3 horizon, out bool night, out int cubemap, null);
+                StageScene.GetLightingConditions(CurrentLevel, out lightTranslation, out currentLightColor, out _, out _, out _, out _, out int cubemap, null);
                 previousCubemap = cubemap;
                 currentCubemap = cubemap;
                 cubemapProgress = 0;
@@ -247,7 +247,7 @@ namespace MotorHeat.Scenes {
 
         public override void Update() {
 
-            StageScene.GetLightingConditions(CurrentLevel, out Vector3 newLightTranslation, out Vector3 newLightColor, out float tm, out float depth, out Vector3 horizon, out bool night, out int cubemap, null);
+            StageScene.GetLightingConditions(CurrentLevel, out Vector3 newLightTranslation, out Vector3 newLightColor, out _, out _, out _, out _, out int cubemap, null);
 
             // A cubemap change keeps the old map as the blend source and starts the fade over from
             // 0.

@@ -35,7 +35,7 @@ namespace MotorHeat.Sections
     {
         BGScene bgScene;
         CubeMapRenderProcess cubeMap;
-        MHFinalPass tfp;
+        MHFinalPass finalPass;
         bool firstFrame = true;
 
         public BGSection(Layout layout) : base(layout) { }
@@ -87,19 +87,19 @@ namespace MotorHeat.Sections
             bloom.SetSource(predeferred.RenderTarget.GetTexture());
             AddRenderProcess(bloom);
 
-            tfp = new MHFinalPass(bloom.RenderTarget.GetTexture());
-            tfp.Color = Color.Yellow;
+            finalPass = new MHFinalPass(bloom.RenderTarget.GetTexture());
+            finalPass.Color = Color.Yellow;
 
 
-            RenderProcess finallyOriginal = new RenderProcess();
-            finallyOriginal.FinalRenderPass.MustClearColor = false; //Don't clear, because it will clear the previous (FirstRenderPass)
-            finallyOriginal.FinalRenderPass.MustClearDepth = false; //Don't clear, because it will clear the previous (FirstRenderPass)
+            RenderProcess finalRP = new RenderProcess();
+            finalRP.FinalRenderPass.MustClearColor = false; //Don't clear, because it will clear the previous (FirstRenderPass)
+            finalRP.FinalRenderPass.MustClearDepth = false; //Don't clear, because it will clear the previous (FirstRenderPass)
 
-            finallyOriginal.addIntermediatePass(tfp);
-            finallyOriginal.addSource(DefaultScene);
-            finallyOriginal.addSource(AwardsScene.Instance);
+            finalRP.addIntermediatePass(finalPass);
+            finalRP.addSource(DefaultScene);
+            finalRP.addSource(AwardsScene.Instance);
             // Added last so the GUI and awards draw over the bloomed background.
-            renderProcesses.Add(finallyOriginal);
+            renderProcesses.Add(finalRP);
 
         }
 
@@ -107,7 +107,7 @@ namespace MotorHeat.Sections
         {
             // The final pass is tinted to follow the background's day/night light colour each
             // frame.
-            tfp.Color = new Color(bgScene.CurrentLightColor);
+            finalPass.Color = new Color(bgScene.CurrentLightColor);
             // Refreshing the cube map is costly, so it renders only on the first frame and then
             // every 600th engine frame.
             cubeMap.Enabled = (firstFrame || Engine.Instance.ElapsedFrames % 600 == 0);

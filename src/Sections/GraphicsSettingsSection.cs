@@ -145,12 +145,12 @@ namespace MotorHeat.Sections
             }
 
             var vsyncSelector = this.Layout.GetControl(VSyncSelector) as Selector;
-            bool newVSYnc = (vsyncSelector.CurrentOption == 1);
+            bool newVSync = (vsyncSelector.CurrentOption == 1);
             
-            if(Config.GameConfig.Graphics.VSync != newVSYnc)
+            if(Config.GameConfig.Graphics.VSync != newVSync)
             {
                 changed = true;
-                Config.GameConfig.Graphics.VSync = newVSYnc;
+                Config.GameConfig.Graphics.VSync = newVSync;
             }
 
             var antialiasSelector = this.Layout.GetControl(AntialiasSelector) as Selector;

@@ -171,11 +171,11 @@ namespace MotorHeat.Sections
             foreach (SignedInGamer g in Gamer.SignedInGamers)
                 g.Presence.PresenceMode = (GamerPresenceMode)46;
 
-            PlayerIndex x = PlayerIndex.One;
-            // Y is checked for all controllers; x comes back set to the one that pressed it.
-            if (Controls.ButtonY(ref x))
+            PlayerIndex index = PlayerIndex.One;
+            // Y is checked for all controllers; index comes back set to the one that pressed it.
+            if (Controls.ButtonY(ref index))
             {
-                Scores.MHP2PScoreManager.Instance.NotifyScores(x);
+                Scores.MHP2PScoreManager.Instance.NotifyScores(index);
             }
             // Check purchases
             CheckPurchaseButton();

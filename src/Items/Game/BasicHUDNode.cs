@@ -272,15 +272,15 @@ namespace MotorHeat.Items.Game
 
                 // The gap is the points needed to pass the next higher entry. First place, pos 1,
                 // has no such entry and gets 0.
-                long nextGlobalTime = pos > 1 ? MHP2PScoreManager.Instance.AggregateHighscores[pos - 2].Score - score : 0;
-                if (lastNextGlobal != nextGlobalTime)
+                long nextGlobalGap = pos > 1 ? MHP2PScoreManager.Instance.AggregateHighscores[pos - 2].Score - score : 0;
+                if (lastNextGlobal != nextGlobalGap)
                 {
                     // The "next" title is hidden when there is no positive gap to show.
-                    if (nextGlobalTime > 0) nextGlobalTitle.Diffuse = MotorHeatTemplate.HUDTitleColor;
+                    if (nextGlobalGap > 0) nextGlobalTitle.Diffuse = MotorHeatTemplate.HUDTitleColor;
                     else nextGlobalTitle.Diffuse = Color.TransparentWhite;
 
-                    lastNextGlobal = nextGlobalTime;
-                    nextGlobal.Text = GameMath.LongToString(nextGlobalTime, "#,#");
+                    lastNextGlobal = nextGlobalGap;
+                    nextGlobal.Text = GameMath.LongToString(nextGlobalGap, "#,#");
                     nextGlobal.Diffuse = MotorHeatTemplate.HUDChangedColor;
                 }
                 nextGlobal.Diffuse = GameMath.Damping(nextGlobal.Diffuse, MotorHeatTemplate.HUDColor, 0.2f, Timer.DefaultTimer.LastIntervalSeconds);

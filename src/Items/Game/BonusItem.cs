@@ -30,15 +30,15 @@ namespace MotorHeat.Items.Game
             List< BonusMesh.BonusData > bonusDataList = this.mesh.BonusDataList;
             bonusDataList.Clear();
 
-            foreach ( var boost in this.stage.BonusItems )
+            foreach ( var bonus in this.stage.BonusItems )
             {
                 BonusMesh.BonusData data = new BonusMesh.BonusData();
-                data.timeOffset = boost.TimeOffset;
+                data.timeOffset = bonus.TimeOffset;
 
-                data.matrix = boost.WorldMatrix;
+                data.matrix = bonus.WorldMatrix;
                 // The model is chosen by the bonus type's numeric value, so the enum order must
                 // match the mesh's model order.
-                data.modelIndex = ( int )boost.BonusType;
+                data.modelIndex = ( int )bonus.BonusType;
                 bonusDataList.Add( data );
             }
 

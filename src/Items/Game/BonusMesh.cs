@@ -27,11 +27,11 @@ namespace MotorHeat.Items.Game
             public float timeOffset;
         }
 
-        void addBonus(string carName)
+        void addBonus(string modelName)
         {
             InstancedMesh mesh;
 
-            mesh = new InstancedMesh(carName + "/body");
+            mesh = new InstancedMesh(modelName + "/body");
             bonusMeshes.Add(mesh);
             mesh.FirstMaterial.Ambient = new Microsoft.Xna.Framework.Graphics.Color(0, 0, 0, 255);
             mesh.FirstMaterial.Shininess = 40;

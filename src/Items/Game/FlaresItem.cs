@@ -14,10 +14,10 @@ namespace MotorHeat.Items.Game {
 		
 		/// <summary>
 		/// Returns a flare offset in car-local space; modelIndex 1 sits slightly further back (2.85
-		/// vs 2.8), every other car type uses the default, and side mirrors X to the right-hand
+		/// vs 2.8), every other car type uses the default, and rightSide mirrors X to the right-hand
 		/// lamp.
 		/// </summary>
-		Vector3 FlareTranslation(bool side, bool changeLane, int modelIndex) {
+		Vector3 FlareTranslation(bool rightSide, bool changeLane, int modelIndex) {
 			Vector3 translation;
 			switch(modelIndex) {
 				default: {
@@ -31,7 +31,7 @@ namespace MotorHeat.Items.Game {
 					break;
 				}
 			}
-			if(side) {
+			if(rightSide) {
 				translation.X = -translation.X;
 			}
 			return translation;
@@ -93,16 +93,16 @@ namespace MotorHeat.Items.Game {
 				Color playerColor = new Color(1, 0.25f, 0.25f);
 				Matrix w = stage.PlayerCar.WorldMatrix;
 				// Jitter amplitude grows with boost, from 0.0125 at none to 0.0375 at full.
-				float yOffset = GameMath.Interpolate(0.0125f, 0.0375f, stage.PlayerCar.BoostLevel);
-				float yME = 0;
+				float jitterAmplitude = GameMath.Interpolate(0.0125f, 0.0375f, stage.PlayerCar.BoostLevel);
+				float jitterY = 0;
 				if(stage.IsInPlayableState || stage.StageState == StageState.Starting) {
 					// The random value minus 0.3 lies in -0.3..0.7, so the lights shake mostly
 					// upward.
-					yME = (GameMath.Random.NextFloat() -0.3f) * yOffset;
+					jitterY = (GameMath.Random.NextFloat() -0.3f) * jitterAmplitude;
 				}
 				if(stage.IsInPlayableState) {
-					flares.FlaresData.Add(new FlareData(Matrix.CreateTranslation(LeftPlayer + new Vector3(0, yME, 0)) *w, playerColor, 0.2f + opacity));
-					flares.FlaresData.Add(new FlareData(Matrix.CreateTranslation(RightPlayer + new Vector3(0, yME, 0)) *w, playerColor, 0.2f + opacity));
+					flares.FlaresData.Add(new FlareData(Matrix.CreateTranslation(LeftPlayer + new Vector3(0, jitterY, 0)) *w, playerColor, 0.2f + opacity));
+					flares.FlaresData.Add(new FlareData(Matrix.CreateTranslation(RightPlayer + new Vector3(0, jitterY, 0)) *w, playerColor, 0.2f + opacity));
 				}
 			}
 			// Pushes the rebuilt list to the mesh; the list is cleared each frame, so only this

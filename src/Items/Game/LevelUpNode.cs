@@ -37,7 +37,7 @@ namespace MotorHeat.Items.Game {
         /// Time of the last event of any kind, in stage milliseconds; it drives the pop animation
         /// and the timeout.
         /// </summary>
-        private long lastLevelPassed = 0;
+        private long lastEventTime = 0;
         private bool isVisible = false;
 
         public LevelUpNode(Logic.Stage.Stage stage)
@@ -80,7 +80,7 @@ namespace MotorHeat.Items.Game {
 
         private void OnBonus(Logic.Stage.Stage s, Bonus b) {
             isVisible = true;
-            lastLevelPassed = stage.Timer.TotalTime;
+            lastEventTime = stage.Timer.TotalTime;
             // The bonus type's value is used directly as the sound index.
             bonusAudio.SetNextAudio((int)b.BonusType);
             bonusAudio.Start();
@@ -107,7 +107,7 @@ namespace MotorHeat.Items.Game {
 
         private void OnHurryUp(Logic.Stage.Stage stage) {
             isVisible = true;
-            lastLevelPassed = stage.Timer.TotalTime;
+            lastEventTime = stage.Timer.TotalTime;
             hurryUpAudio.Start();
             splatItem.Motion.Rotation = Quaternion.CreateFromAxisAngle(Vector3.UnitZ, GameMath.Random.NextFloat(-0.1f, 0.1f));
             text.Text = LanguageManager.Texts["HURRY_UP"];
@@ -115,7 +115,7 @@ namespace MotorHeat.Items.Game {
 
         private void OnLevelPassed(Logic.Stage.Stage stage) {
             isVisible = true;
-            lastLevelPassed = stage.Timer.TotalTime;
+            lastEventTime = stage.Timer.TotalTime;
             levelPassedAudio.Start();
             splatItem.Motion.Rotation = Quaternion.CreateFromAxisAngle(Vector3.UnitZ, GameMath.Random.NextFloat(-0.1f, 0.1f));
             text.Text = LanguageManager.Texts["LEVEL_UP"];
@@ -127,15 +127,15 @@ namespace MotorHeat.Items.Game {
         /// </summary>
         protected override void DoUpdate() {
             if (isVisible) {
-                if (stage.Timer.TotalTime - lastLevelPassed > 125) {
+                if (stage.Timer.TotalTime - lastEventTime > 125) {
                     splatItem.Motion.Scale = new Vector3(2);
                     Motion.Scale = Vector3.One;
                 } else {
-                    splatItem.Motion.Scale = new Vector3(GameMath.Interpolate(3, 2, (stage.Timer.TotalTime - lastLevelPassed) / 125.0f));
-                    Motion.Scale = new Vector3(GameMath.Interpolate(1.25f, 1, (stage.Timer.TotalTime - lastLevelPassed) / 125.0f));
+                    splatItem.Motion.Scale = new Vector3(GameMath.Interpolate(3, 2, (stage.Timer.TotalTime - lastEventTime) / 125.0f));
+                    Motion.Scale = new Vector3(GameMath.Interpolate(1.25f, 1, (stage.Timer.TotalTime - lastEventTime) / 125.0f));
                 }
 
-                if (stage.Timer.TotalTime - lastLevelPassed > 2000) {
+                if (stage.Timer.TotalTime - lastEventTime > 2000) {
                     isVisible = false;
                 }
             }

@@ -270,8 +270,8 @@ namespace MotorHeat.Items.Game
                 {
                     // Body shake grows with boost, from 0.0125 at none to 0.0375 at full; the -0.3
                     // offset biases the jitter upward.
-                    float shakeVerticalVector = GameMath.Interpolate(0.0125f, 0.0375f, playerCar.BoostLevel);
-                    playerCarItem.Motion.Translation = new Vector3(0, (GameMath.Random.NextFloat() - 0.3f) * shakeVerticalVector, 0);
+                    float shakeAmplitude = GameMath.Interpolate(0.0125f, 0.0375f, playerCar.BoostLevel);
+                    playerCarItem.Motion.Translation = new Vector3(0, (GameMath.Random.NextFloat() - 0.3f) * shakeAmplitude, 0);
                 }
 
                 if (playerCar.IsInvincible && playerCar.InvincibleTimeLeft < 2000)

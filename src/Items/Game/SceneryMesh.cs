@@ -55,15 +55,15 @@ namespace MotorHeat.Items.Game
 
         }
 
-        private void addScenery( string carName )
+        private void addScenery( string modelName )
         {
-            InstancedMesh traffic = new InstancedMesh(carName + "/body");
+            InstancedMesh mesh = new InstancedMesh(modelName + "/body");
 
-            // Load the traffic in the mesh single instance
-            traffic.FirstMaterial.Ambient = new Color(0, 0, 0, 255);
-            traffic.FirstMaterial.Shininess = 40;
-            traffic.Shader = ShaderManager.Shaders["Scenery"];
-            sceneryMeshes.Add(traffic);
+            // Load the scenery in the mesh single instance
+            mesh.FirstMaterial.Ambient = new Color(0, 0, 0, 255);
+            mesh.FirstMaterial.Shininess = 40;
+            mesh.Shader = ShaderManager.Shaders["Scenery"];
+            sceneryMeshes.Add(mesh);
         }
 
 
@@ -77,8 +77,8 @@ namespace MotorHeat.Items.Game
             temporalMotion.Parent = (Matrix)motion;
 
             // Clear the mesh instances previously to the draw tick
-            foreach (InstancedMesh traffic in sceneryMeshes )
-                traffic.ClearInstances();
+            foreach (InstancedMesh mesh in sceneryMeshes )
+                mesh.ClearInstances();
 
 
             // Prepare instances
@@ -89,20 +89,20 @@ namespace MotorHeat.Items.Game
                 temporalMotion.Update();
 
                 // modelIndex must be 0 to 4 or this lookup throws.
-                InstancedMesh traffic = sceneryMeshes[data.modelIndex];
+                InstancedMesh mesh = sceneryMeshes[data.modelIndex];
 
                 // The shared Motion is reused for each item; only its world matrix is copied into
                 // the instance list.
-                traffic.AddInstance(temporalMotion.WorldMatrix, true);
+                mesh.AddInstance(temporalMotion.WorldMatrix, true);
             }
 
 
             // draw all the instances with instanced drawing
-            foreach (InstancedMesh traffic in sceneryMeshes)
+            foreach (InstancedMesh mesh in sceneryMeshes)
             {
                 // Instance data is uploaded before rendering, after all instances have been added.
-                traffic.UpdateData();
-                traffic.Render(motion);
+                mesh.UpdateData();
+                mesh.Render(motion);
             }
 
 

@@ -31,7 +31,7 @@ namespace MotorHeat.Items.Game
     /// </summary>
     class SprintResultsNode : Node
     {
-        public delegate void FinishConfirmation(HUDScene.EFinishAction retry);
+        public delegate void FinishConfirmation(HUDScene.EFinishAction action);
 
         TextMesh score;
         TextMesh advancedDistance;
@@ -208,17 +208,17 @@ namespace MotorHeat.Items.Game
                 // full volume).
                 gameOverLoopAudio.Volume = GameMath.Damping(gameOverLoopAudio.Volume, 0.4f * GameMath.Interpolate(GameConfig.MusicVolume, 1, 0.5f), 0.1f);
 
-                long i = Barrage.Global.Timer.DefaultTimer.TotalTime;
+                long now = Barrage.Global.Timer.DefaultTimer.TotalTime;
                 uint firstPause = HUDScene.GameEndLingerTime;
 
                 // Phase two starts 3000 ms after Show: the title switches, the chart replaces the
                 // place banner, and the splat plays its pop again over 125 ms.
-                if (i - showTime > firstPause)
+                if (now - showTime > firstPause)
                 {
                     stageFinished.Text = LanguageExtender.Translate("GAME_OVER_TITLE");
                     scoreChartItem.Visible = true;
                     finishPlaceNode.Visible = false;
-                    if (i - showTime > firstPause + 125)
+                    if (now - showTime > firstPause + 125)
                     {
                         splatItem.Motion.Scale = new Vector3(2);
                         gameOverNode.Motion.Scale = Vector3.One;
@@ -227,8 +227,8 @@ namespace MotorHeat.Items.Game
                     {
                         // Over the first 125 ms of the phase, the splat shrinks from 3 to 2 and
                         // the title from 1.25 to 1; after that they hold at 2 and 1.
-                        splatItem.Motion.Scale = new Vector3(GameMath.Interpolate(3, 2, (i - (showTime + firstPause)) / 125.0f));
-                        gameOverNode.Motion.Scale = new Vector3(GameMath.Interpolate(1.25f, 1, (i - (showTime + firstPause)) / 125.0f));
+                        splatItem.Motion.Scale = new Vector3(GameMath.Interpolate(3, 2, (now - (showTime + firstPause)) / 125.0f));
+                        gameOverNode.Motion.Scale = new Vector3(GameMath.Interpolate(1.25f, 1, (now - (showTime + firstPause)) / 125.0f));
                     }
                 }
                 else
@@ -238,7 +238,7 @@ namespace MotorHeat.Items.Game
                     finishPlaceNode.Visible = true;
                     // Phase one pop: both splats and titles scale down from oversized to rest over
                     // 125 ms after Show.
-                    if (i - showTime > 125)
+                    if (now - showTime > 125)
                     {
                         finishSplatItem.Motion.Scale = new Vector3(1);
                         finishPlaceNode.Motion.Scale = Vector3.One;
@@ -248,11 +248,11 @@ namespace MotorHeat.Items.Game
                     }
                     else
                     {
-                        finishSplatItem.Motion.Scale = new Vector3(GameMath.Interpolate(3, 1, (i - showTime) / 125.0f));
-                        finishPlaceNode.Motion.Scale = new Vector3(GameMath.Interpolate(2, 1, (i - showTime) / 125.0f));
+                        finishSplatItem.Motion.Scale = new Vector3(GameMath.Interpolate(3, 1, (now - showTime) / 125.0f));
+                        finishPlaceNode.Motion.Scale = new Vector3(GameMath.Interpolate(2, 1, (now - showTime) / 125.0f));
 
-                        splatItem.Motion.Scale = new Vector3(GameMath.Interpolate(3, 2, (i - showTime) / 125.0f));
-                        gameOverNode.Motion.Scale = new Vector3(GameMath.Interpolate(1.25f, 1, (i - showTime) / 125.0f));
+                        splatItem.Motion.Scale = new Vector3(GameMath.Interpolate(3, 2, (now - showTime) / 125.0f));
+                        gameOverNode.Motion.Scale = new Vector3(GameMath.Interpolate(1.25f, 1, (now - showTime) / 125.0f));
                     }
                 }
                 // Input is accepted only after the first pause, so a button still held from the

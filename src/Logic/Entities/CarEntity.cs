@@ -40,16 +40,16 @@ namespace MotorHeat.Logic.Entities
                 Vector2 aimPoint = this.AimPoint;
                 Road.RoadPoint rp_next = this.Stage.Road.GetPoint(aimPoint.Y);
 
-                Vector3 left = rp.GetPosition(this.roadPosition.X);
-                Vector3 right = rp_next.GetPosition(aimPoint.X);
+                Vector3 position = rp.GetPosition(this.roadPosition.X);
+                Vector3 aimPosition = rp_next.GetPosition(aimPoint.X);
 
                 Vector3 forward = 
-                    Vector3.Normalize(right - left);
+                    Vector3.Normalize(aimPosition - position);
                 
                 Matrix result = Matrix.CreateWorld(
-                    left, forward, Vector3.Cross(rp.right, forward));
+                    position, forward, Vector3.Cross(rp.right, forward));
                 
-                result.Translation = left;
+                result.Translation = position;
                 
                 return result;
             }

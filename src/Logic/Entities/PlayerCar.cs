@@ -134,17 +134,17 @@ namespace MotorHeat.Logic.Entities
             if (this.IsInvincible && this.InvulnerabilityDueToCrash)
                 return false;
 
-            float f = Math.Abs(t.RoadPosition.X - this.RoadPosition.X);
-            float b = 0;
+            float lateralGap = Math.Abs(t.RoadPosition.X - this.RoadPosition.X);
+            float boostIncrement = 0;
             // A close pass within 0.75 lanes gives half a gauge, a pass within one lane gives
             // 0.15, anything wider counts but gives none.
-            if (f <= GameGlobals.ExpertPassDistance)
-                b = GameGlobals.ExpertBoostIncrement;   // always exactly the same move
-            else if (f <= GameGlobals.SkilledPassDistance)
-                b = GameGlobals.SkilledBoostIncrement;  // different lane move
+            if (lateralGap <= GameGlobals.ExpertPassDistance)
+                boostIncrement = GameGlobals.ExpertBoostIncrement;   // always exactly the same move
+            else if (lateralGap <= GameGlobals.SkilledPassDistance)
+                boostIncrement = GameGlobals.SkilledBoostIncrement;  // different lane move
             // Max keeps a gauge already above 1, as after FillBoost, from being clamped down by a
             // pass.
-            boostGauge = Math.Max(boostGauge, GameMath.Clamp(0, 1, boostGauge + b));
+            boostGauge = Math.Max(boostGauge, GameMath.Clamp(0, 1, boostGauge + boostIncrement));
             ++trafficPassed;
             return true;
         }

@@ -105,31 +105,31 @@ namespace MotorHeat.Logic.Entities {
                     }
                 }
 
-                float targetLane = 0;
-                float tmp_roadPositionX = roadPosition.X;
+                float laneOffset = 0;
+                float laneChangeX = roadPosition.X;
                 if (isChanging) {
                     float changeEndX = changeStartX + (lateralDirection ? 1 : -1);
 
                     // The change takes one second: delta goes 0 to 1 over 1000 ms of stage time.
                     float delta = (Stage.Timer.TotalTime - lastLaneChange) / GameGlobals.TrafficLaneChangeTime; //percentage relative to 1 second
                     delta = GameMath.Clamp(0, 1, delta);
-                    tmp_roadPositionX = GameMath.Interpolate(changeStartX, changeEndX, delta);
+                    laneChangeX = GameMath.Interpolate(changeStartX, changeEndX, delta);
 
                     if (delta >= 1) {
                         isChanging = false;
                         nextLaneChange = Stage.Timer.TotalTime + (long)(GameMath.Random.NextFloat(0.8f, 1.2f) * GameGlobals.TrafficLaneChangeInterval);
                     }
 
-                    targetLane = lateralDirection ? 1 : -1;
+                    laneOffset = lateralDirection ? 1 : -1;
                 }
                 // Damping smooths the jump left when delta is clamped, and the clamp keeps X
                 // within lanes 0 to 4.
-                roadPosition.X = GameMath.Damping(roadPosition.X, tmp_roadPositionX, 0.85f);
+                roadPosition.X = GameMath.Damping(roadPosition.X, laneChangeX, 0.85f);
                 roadPosition.X = GameMath.Clamp(0, 4, roadPosition.X);
 
                 // The aim leads the car by four times the lane offset, so the nose turns toward
                 // the new lane during the change.
-                aimPointX = GameMath.Damping(aimPointX, GameMath.Interpolate(roadPosition.X, roadPosition.X + targetLane, 4), 0.25f, Timer.DefaultTimer.LastIntervalSeconds);
+                aimPointX = GameMath.Damping(aimPointX, GameMath.Interpolate(roadPosition.X, roadPosition.X + laneOffset, 4), 0.25f, Timer.DefaultTimer.LastIntervalSeconds);
 
             } else {
                 aimPointX = roadPosition.X;

@@ -42,17 +42,17 @@ namespace MotorHeat.Logic.Stage
 
             this.scale = Vector3.One;
 
-            int rot;
+            int placement;
             bool left;
             switch (this.sceneryType)
             {
                 case SceneryType.PalmTree:
-                    // rot picks between two placements. 0 is a small item right beside the road,
+                    // placement picks one of two spots. 0 is a small item right beside the road,
                     // about 14 units out. 1 is a larger item far out and raised up onto the bank.
-                    rot = Global.GameMath.Random.Next(2);
+                    placement = Global.GameMath.Random.Next(2);
                     left = Global.GameMath.Random.Next(2) == 1;
 
-                    switch (rot)
+                    switch (placement)
                     {
                         case 0:
                             this.translation = new Vector3(LaneWidth * (left ? 1 : -1)*3.5f, 0, 0);
@@ -70,11 +70,11 @@ namespace MotorHeat.Logic.Stage
                     this.rotation = Quaternion.CreateFromAxisAngle(Vector3.UnitY, (left ? MathHelper.Pi : 0) + Global.GameMath.Random.NextFloat(0.3f, -0.3f));
                     break;
                 case SceneryType.Stones:
-                    rot = Global.GameMath.Random.Next(2);
+                    placement = Global.GameMath.Random.Next(2);
                     left = Global.GameMath.Random.Next(2) == 1;
                     float h = Global.GameMath.Random.NextFloat(0f, 2f);
 
-                    switch (rot)
+                    switch (placement)
                     {
                         case 0:
                             this.translation = new Vector3(LaneWidth * (left ? 1 : -1)*3.75f, 0f, 0);
@@ -95,10 +95,10 @@ namespace MotorHeat.Logic.Stage
                 case SceneryType.Billboard:
                 case SceneryType.Billboard2:
                     left = Global.GameMath.Random.Next(2) == 1;
-                    rot = Global.GameMath.Random.Next(2);
+                    placement = Global.GameMath.Random.Next(2);
                     h = Global.GameMath.Random.NextFloat(0f, 2f);
 
-                    switch (rot)
+                    switch (placement)
                     {
                         case 0:
                             this.translation = new Vector3(LaneWidth * (left ? 1 : -1) * 4.25f, 0f, 0);
@@ -131,9 +131,9 @@ namespace MotorHeat.Logic.Stage
             Vector3 from = p.GetPosition(2);
             // The up vector for the world matrix is the normal to the road surface, so items
             // follow the road's banking.
-            Vector3 right = Vector3.Cross(p.right, p.forward);
+            Vector3 up = Vector3.Cross(p.right, p.forward);
 
-            Matrix m = Matrix.CreateWorld(from, p.forward, right);
+            Matrix m = Matrix.CreateWorld(from, p.forward, up);
 
             sMotion.Translation = translation;
             sMotion.Rotation = rotation;

@@ -340,10 +340,10 @@ namespace MotorHeat.Logic.Stage
         /// <summary>
         /// Spawns a new traffic vehicle in a given lane
         /// </summary>
-		public void SpawnTraffic( int lane, float speed, float yOffset, bool movingTraffic )
+		public void SpawnTraffic( int lane, float speed, float yOffset, bool changeLanes )
 		{
 			// Spawn
-			Traffic t = new Traffic( new Vector2( lane, playerCar.RoadPosition.Y + GameGlobals.TrafficSpawnDistance + yOffset ), speed, movingTraffic );
+			Traffic t = new Traffic( new Vector2( lane, playerCar.RoadPosition.Y + GameGlobals.TrafficSpawnDistance + yOffset ), speed, changeLanes );
             // Spawned 500 units ahead of the player plus yOffset, so a negative offset brings it
             // closer.
             t.SetStage( this );
@@ -572,26 +572,26 @@ namespace MotorHeat.Logic.Stage
                 return;
 
             // Half-extents in road units: X is the lane axis and Y the distance along the road.
-            float carWidth = 0.2875f;
-            float carHeight = 2.8f;
+            float halfWidth = 0.2875f;
+            float halfLength = 2.8f;
 
             // Calculate X positions
-            float minX = playerCar.RoadPosition.X - carWidth;
-            float maxX = playerCar.RoadPosition.X + carWidth;
+            float minX = playerCar.RoadPosition.X - halfWidth;
+            float maxX = playerCar.RoadPosition.X + halfWidth;
 
             // Calculate Y positions
-            float carY = playerCar.RoadPosition.Y + carHeight;
+            float carY = playerCar.RoadPosition.Y + halfLength;
 
             // Checks traffic
             foreach ( Traffic t in traffic )
             {
                 // Check Y positions
-                if ( !GameMath.Between( t.RoadPosition.Y - carHeight, t.RoadPosition.Y + carHeight, carY ) )
+                if ( !GameMath.Between( t.RoadPosition.Y - halfLength, t.RoadPosition.Y + halfLength, carY ) )
                     continue;
 
                 // Check X positions
-                if ( maxX < ( t.RoadPosition.X - carWidth ) ||
-                     minX > ( t.RoadPosition.X + carWidth ) )
+                if ( maxX < ( t.RoadPosition.X - halfWidth ) ||
+                     minX > ( t.RoadPosition.X + halfWidth ) )
                     continue;
 
                 // Real collision!
@@ -607,31 +607,31 @@ namespace MotorHeat.Logic.Stage
         /// </summary>
         private void CheckBonus()
         {
-            float carWidth = 0.2875f;
-            float carHeight = 2.8f;
+            float halfWidth = 0.2875f;
+            float halfLength = 2.8f;
 
             // Calculate X positions
-            float minX = playerCar.RoadPosition.X - carWidth;
-            float maxX = playerCar.RoadPosition.X + carWidth;
+            float minX = playerCar.RoadPosition.X - halfWidth;
+            float maxX = playerCar.RoadPosition.X + halfWidth;
 
             // Calculate Y positions
-            float carY = playerCar.RoadPosition.Y + carHeight;
+            float carY = playerCar.RoadPosition.Y + halfLength;
 
             // Checks bonus
-            foreach ( Bonus t in bonusItems )
+            foreach ( Bonus b in bonusItems )
             {
                 // Check Y positions
-                if ( !GameMath.Between( t.RoadPosition.Y - carHeight, t.RoadPosition.Y + carHeight, carY ) )
+                if ( !GameMath.Between( b.RoadPosition.Y - halfLength, b.RoadPosition.Y + halfLength, carY ) )
                     continue;
 
                 // Check X positions
-                if ( maxX < ( t.RoadPosition.X - carWidth ) ||
-                     minX > ( t.RoadPosition.X + carWidth ) )
+                if ( maxX < ( b.RoadPosition.X - halfWidth ) ||
+                     minX > ( b.RoadPosition.X + halfWidth ) )
                     continue;
 
                 // Real collision!
                 // GOT IT!
-                this.GotBonus( t );
+                this.GotBonus( b );
                 // Stops at the first hit, so at most one bonus is collected per frame.
                 break;
             }
@@ -711,7 +711,7 @@ namespace MotorHeat.Logic.Stage
         /// </summary>
         private void CheckTrafficPassed()
         {
-            float carHeight = 2.8f;
+            float halfLength = 2.8f;
 
             foreach ( Traffic t in traffic )
             {
@@ -719,7 +719,7 @@ namespace MotorHeat.Logic.Stage
                     continue;
                 // Passed once the car lies more than one car length behind the player; IsPassed
                 // ensures it counts once.
-                if ( t.RoadPosition.Y < playerCar.RoadPosition.Y - carHeight )
+                if ( t.RoadPosition.Y < playerCar.RoadPosition.Y - halfLength )
                     // Traffic passed!
                     TrafficPassed( t );
             }

@@ -119,7 +119,7 @@ namespace MotorHeat.Template.Controls
             base.DoUpdate();
         }
 
-        private void UpdateData(int levelNumber)
+        private void UpdateData(int selectedOption)
         {           
             List<MHHighscore> scores = selector.GetEntries();
 

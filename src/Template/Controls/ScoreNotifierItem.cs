@@ -17,8 +17,8 @@ namespace MotorHeat.Template.Controls
     class ScoreNotifierItem : Node
     {
         private ScoreNotifier notifier;
-        private TextMesh text, text2;
-        private Item textItem;
+        private TextMesh rankText, totalText;
+        private Item rankTextItem;
         protected Sized2DRectangleMesh bRectangle;
 
         private int lastTotalCount = -1, lastPosition = -1;
@@ -35,18 +35,18 @@ namespace MotorHeat.Template.Controls
             item.Motion.Rotation = Quaternion.CreateFromAxisAngle(Vector3.UnitZ, GameMath.Random.NextFloat(-0.1f, 0.1f));
             addElement(item);
 
-            textItem = new Item();
+            rankTextItem = new Item();
 
-            text = new TextMesh(GameTemplate.TitleFont, new TextDrawProperties(0.6f, new Vector2(0, 0), HorizontalAlignment.Center), 40);
-            textItem.addMesh(text);
+            rankText = new TextMesh(GameTemplate.TitleFont, new TextDrawProperties(0.6f, new Vector2(0, 0), HorizontalAlignment.Center), 40);
+            rankTextItem.addMesh(rankText);
 
-            addElement(textItem);
+            addElement(rankTextItem);
 
-            Item text2Item = new Item();
-            text2 = new TextMesh(GameTemplate.StandardFont, new TextDrawProperties(0.65f, new Vector2(0, -40), HorizontalAlignment.Center), 40);
-            text2Item.addMesh(text2);
+            Item totalTextItem = new Item();
+            totalText = new TextMesh(GameTemplate.StandardFont, new TextDrawProperties(0.65f, new Vector2(0, -40), HorizontalAlignment.Center), 40);
+            totalTextItem.addMesh(totalText);
 
-            addElement(text2Item);
+            addElement(totalTextItem);
 
             motion.Translation = new Vector3(Camera2D.PseudoBackBufferWidth * 0.3f, -Camera2D.PseudoBackBufferHeight * 0.325f, 0);
         }
@@ -62,7 +62,7 @@ namespace MotorHeat.Template.Controls
             // again once the trial ends.
             if (Microsoft.Xna.Framework.GamerServices.Guide.IsTrialMode)
             {
-                text.Text = "TRIAL_MODE".Translate();
+                rankText.Text = "TRIAL_MODE".Translate();
                 lastPosition = -1;
             }
             else if (hs != null)
@@ -71,18 +71,18 @@ namespace MotorHeat.Template.Controls
                 {
                     lastPosition = pos;
                     // pos is zero-based, so it is shown as pos + 1.
-                    text.Text = string.Format(LanguageManager.Texts["RANKING_{0}"], GameMath.IntToString(pos + 1, "#,0"));
+                    rankText.Text = string.Format(LanguageManager.Texts["RANKING_{0}"], GameMath.IntToString(pos + 1, "#,0"));
                 }
                 if (lastTotalCount != total)
                 {
                     lastTotalCount = total;
-                    text2.Text = string.Format(LanguageManager.Texts["OUT_OF_{0}"], GameMath.IntToString(total, "#,0"));
+                    totalText.Text = string.Format(LanguageManager.Texts["OUT_OF_{0}"], GameMath.IntToString(total, "#,0"));
                 }
             }
             else
             {
-                text.Text = LanguageManager.Texts["NOT_RANKED_YET"];
-                text2.Text = "";
+                rankText.Text = LanguageManager.Texts["NOT_RANKED_YET"];
+                totalText.Text = "";
                 lastPosition = lastTotalCount = -1;
             }
 

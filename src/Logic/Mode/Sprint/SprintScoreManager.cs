@@ -25,7 +25,7 @@ namespace MotorHeat.Logic.Mode.Sprint
         /// One flag per bonus type, indexed by BonusType, so BonusType values must stay in 0..4 or
         /// the indexer throws.
         /// </summary>
-        private BitArray bitArray = new BitArray((int)BonusType.Count);
+        private BitArray collectedBonusTypes = new BitArray((int)BonusType.Count);
 
         private uint crashCount = 0;
 
@@ -52,10 +52,10 @@ namespace MotorHeat.Logic.Mode.Sprint
 
             // Flags never reset during a run, so bonus_candy unlocks once every bonus type has
             // been collected at least once.
-            bitArray[(int)b.BonusType] = true;
+            collectedBonusTypes[(int)b.BonusType] = true;
 
             bool unlock = true;
-            foreach (bool bit in bitArray)
+            foreach (bool bit in collectedBonusTypes)
                 if (!bit)
                 {
                     unlock = false;
@@ -112,7 +112,7 @@ namespace MotorHeat.Logic.Mode.Sprint
                 // natural needs the opposite of bonus_candy: no bonus of any type collected by
                 // level 15.
                 bool unlock = true;
-                foreach (bool bit in bitArray)
+                foreach (bool bit in collectedBonusTypes)
                     if (bit)
                     {
                         unlock = false;
@@ -147,15 +147,15 @@ namespace MotorHeat.Logic.Mode.Sprint
 
             // Lateral gap to the passed car in road units. Over 1 is a plain pass, over 0.75 a
             // close pass, and anything nearer is an expert pass that also adds time.
-            float lane = Math.Abs(s.PlayerCar.RoadPosition.X - t.RoadPosition.X);
+            float lateralGap = Math.Abs(s.PlayerCar.RoadPosition.X - t.RoadPosition.X);
             uint extraScore = 0;
             uint extraTime = 0;
 
-            if (lane > GameGlobals.SkilledPassDistance)
+            if (lateralGap > GameGlobals.SkilledPassDistance)
             {
                 extraScore = GameGlobals.Score_CarPassed;
             }
-            else if (lane > GameGlobals.ExpertPassDistance)
+            else if (lateralGap > GameGlobals.ExpertPassDistance)
             {
                 extraScore = GameGlobals.Score_CarPassed_Skilled;
                 AwardManager.Instance.IncAwardProgress(stage.PlayerCar.Owner, "skilled_driver");
@@ -184,13 +184,13 @@ namespace MotorHeat.Logic.Mode.Sprint
             AwardManager.Instance.IncAwardProgress(stage.PlayerCar.Owner, "hello_willamette");
         }
 
-        protected void Invoke(uint score)
+        protected void Invoke(uint extraScore)
         {
             // Every score gain, not only passes, feeds billion_dollar_driver progress by its
             // amount.
-            AwardManager.Instance.IncAwardProgress(stage.PlayerCar.Owner, "billion_dollar_driver", score);
+            AwardManager.Instance.IncAwardProgress(stage.PlayerCar.Owner, "billion_dollar_driver", extraScore);
             if (OnScoreChanged != null)
-                OnScoreChanged(score);
+                OnScoreChanged(extraScore);
         }
     }
 }
