@@ -77,7 +77,7 @@ namespace MotorHeat.Meshes
         private void initMesh()
         {
             // There are 136 rows (i from 8 to 143), and each row has 5 left vertices and 5 right
-            // vertices: 136 * 10 = 1360. The shown code fills only the first 1360 of these 2720
+            // vertices: 136 * 10 = 1360. updateMesh fills only the first 1360 of these 2720
             // slots, and the rest stay default vertices.
             int verticesCount = 2720;
             this.vertices = new VertexBuffer(Global.Engine.Device, VertexNormalMap.SizeBytes * verticesCount, BufferUsage.WriteOnly);
