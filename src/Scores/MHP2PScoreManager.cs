@@ -49,7 +49,7 @@ namespace MotorHeat.Scores
         public override void NotifyScores(PlayerIndex who)
         {
             // The award is unlocked before the base notification is sent.
-            AwardManager.Instance.UnlockAward(who, "brag_rights");
+            AwardManager.Instance.UnlockAward(who, MotorHeatAwards.BragRights);
             base.NotifyScores(who);
         }
 

@@ -90,7 +90,7 @@ namespace MotorHeat.Sections
             Barrage.Global.Engine.Game.NextGameSection = new MainMenuSection();
             ShowCamera.Auto = true;
             BGScene.FixedLevel = 0U;
-            AwardManager.Instance.UnlockAward( who, "thats_my_ride" );
+            AwardManager.Instance.UnlockAward( who, MotorHeatAwards.ThatsMyRide );
         }
 
         public override void MainLoop()

@@ -33,7 +33,7 @@ namespace MotorHeat.Items.Menu
 
                 if (lastPattern != currentPattern)
                 {
-                    mesh.FirstMaterial.Textures[3] = TextureManager.Textures["Patterns/" + CarPatterns.GetPattern(currentPattern)];
+                    mesh.FirstMaterial.Textures[3] = TextureManager.Textures[CarPatterns.PATTERNS_DIR + CarPatterns.GetPattern(currentPattern)];
                 }
             }
             lastPattern = CarColors.ColorConfig.pattern;

@@ -59,14 +59,14 @@ namespace MotorHeat.Logic.Mode.Sprint
 
                 case StageState.Playing:
                     if (Controls.LeftTrigger(config.PlayerIndex))
-                        AwardManager.Instance.UnlockAward(config.PlayerIndex, "no_brakes_no_limits");
+                        AwardManager.Instance.UnlockAward(config.PlayerIndex, MotorHeatAwards.NoBrakesNoLimits);
                     // The award needs BoostTime over Award_Turbocharged_Time while boost is
                     // active.
                     if (Stage.PlayerCar.BoostLevel > 0 && Stage.PlayerCar.BoostTime > GameGlobals.Award_Turbocharged_Time)
-                        AwardManager.Instance.UnlockAward(config.PlayerIndex, "turbocharged");
+                        AwardManager.Instance.UnlockAward(config.PlayerIndex, MotorHeatAwards.Turbocharged);
                     // Multipliers from an extra bonus do not count towards this award.
                     if (!Stage.PlayerCar.IsExtraMultiplier && Stage.PlayerCar.Multiplier >= GameGlobals.Award_NowDontCrash_Multiplier)
-                        AwardManager.Instance.UnlockAward(config.PlayerIndex, "now_dont_crash");
+                        AwardManager.Instance.UnlockAward(config.PlayerIndex, MotorHeatAwards.NowDontCrash);
                     break;
             }
 
@@ -111,7 +111,7 @@ namespace MotorHeat.Logic.Mode.Sprint
                     // Only with more than 20 ranked scores; position 1 of 20 is 5 percent, so rank
                     // 1 qualifies.
                     if (totalSize > 20 && (((position * 100)/totalSize) <= 5))
-                        AwardManager.Instance.UnlockAward(config.PlayerIndex, "elite");
+                        AwardManager.Instance.UnlockAward(config.PlayerIndex, MotorHeatAwards.Elite);
 
 
                 }
@@ -126,7 +126,7 @@ namespace MotorHeat.Logic.Mode.Sprint
                 {
                     if (highscores[0].Gamer == Player.GetPlayerName(config.PlayerIndex))
                     {
-                        AwardManager.Instance.UnlockAward(config.PlayerIndex, "world_worst_friend");
+                        AwardManager.Instance.UnlockAward(config.PlayerIndex, MotorHeatAwards.WorldsWorstFriend);
                     }
                 }
 

@@ -48,7 +48,7 @@ namespace MotorHeat.Logic.Mode.Sprint
 
         private void OnBonus(Stage.Stage s, Bonus b)
         {
-            AwardManager.Instance.IncAwardProgress(stage.PlayerCar.Owner, "buffed_up");
+            AwardManager.Instance.IncAwardProgress(stage.PlayerCar.Owner, MotorHeatAwards.BuffedUp);
 
             // Flags never reset during a run, so bonus_candy unlocks once every bonus type has
             // been collected at least once.
@@ -62,7 +62,7 @@ namespace MotorHeat.Logic.Mode.Sprint
                     break;
                 }
             if (unlock)
-                AwardManager.Instance.UnlockAward(stage.PlayerCar.Owner, "bonus_candy");
+                AwardManager.Instance.UnlockAward(stage.PlayerCar.Owner, MotorHeatAwards.BonusCandy);
         }
 
         private void OnCarCrash(Stage.Stage s, Traffic t)
@@ -74,11 +74,11 @@ namespace MotorHeat.Logic.Mode.Sprint
             while (crashes.Peek() < stage.Timer.TotalTime - GameGlobals.Award_BadDay_Time_Milliseconds)
                 crashes.Dequeue();
             if (crashes.Count >= GameGlobals.Award_BadDay_CrashCount)
-                AwardManager.Instance.UnlockAward(stage.PlayerCar.Owner, "bad_day");
+                AwardManager.Instance.UnlockAward(stage.PlayerCar.Owner, MotorHeatAwards.BadDay);
             crashCount++;
-            AwardManager.Instance.IncAwardProgress(stage.PlayerCar.Owner, "all_risks_insurance");
+            AwardManager.Instance.IncAwardProgress(stage.PlayerCar.Owner, MotorHeatAwards.AllRisksInsurance);
             if (t.ChangeLanes)
-                AwardManager.Instance.IncAwardProgress(stage.PlayerCar.Owner, "they_do_it_on_purpose");
+                AwardManager.Instance.IncAwardProgress(stage.PlayerCar.Owner, MotorHeatAwards.TheyDoItOnPurpose);
         }
 
         private void OnLevelPassed(Stage.Stage s)
@@ -94,19 +94,19 @@ namespace MotorHeat.Logic.Mode.Sprint
             if (stage.TrafficManager.CurrentLevel == 5)
             {
                 if (!stage.PlayerCar.UsedBoost)
-                    AwardManager.Instance.UnlockAward(stage.PlayerCar.Owner, "booring");
+                    AwardManager.Instance.UnlockAward(stage.PlayerCar.Owner, MotorHeatAwards.Booring);
             }
             else if (stage.TrafficManager.CurrentLevel == 6)
-                AwardManager.Instance.UnlockAward(stage.PlayerCar.Owner, "starting_up");
+                AwardManager.Instance.UnlockAward(stage.PlayerCar.Owner, MotorHeatAwards.StartingUp);
             else if (stage.TrafficManager.CurrentLevel == 10)
             {
                 if (score >= GameGlobals.Award_ScoreOMatic_ScoreCount)
-                    AwardManager.Instance.UnlockAward(stage.PlayerCar.Owner, "score_o_matic");
+                    AwardManager.Instance.UnlockAward(stage.PlayerCar.Owner, MotorHeatAwards.ScoreOMatic);
                 if (crashCount == 0)
-                    AwardManager.Instance.UnlockAward(stage.PlayerCar.Owner, "flawless");
+                    AwardManager.Instance.UnlockAward(stage.PlayerCar.Owner, MotorHeatAwards.Flawless);
             }
             else if (stage.TrafficManager.CurrentLevel == 11)
-                AwardManager.Instance.UnlockAward(stage.PlayerCar.Owner, "midnighter");
+                AwardManager.Instance.UnlockAward(stage.PlayerCar.Owner, MotorHeatAwards.Midnighter);
             else if (stage.TrafficManager.CurrentLevel == 15)
             {
                 // natural needs the opposite of bonus_candy: no bonus of any type collected by
@@ -119,12 +119,12 @@ namespace MotorHeat.Logic.Mode.Sprint
                         break;
                     }
                 if (unlock)
-                    AwardManager.Instance.UnlockAward(stage.PlayerCar.Owner, "natural");
+                    AwardManager.Instance.UnlockAward(stage.PlayerCar.Owner, MotorHeatAwards.Natural);
                 if (stage.Timer.TotalTime <= GameGlobals.Award_Heated_TimeLimit)
-                    AwardManager.Instance.UnlockAward(stage.PlayerCar.Owner, "heated");
+                    AwardManager.Instance.UnlockAward(stage.PlayerCar.Owner, MotorHeatAwards.Heated);
             }
             else if (stage.TrafficManager.CurrentLevel == 21)
-                AwardManager.Instance.UnlockAward(stage.PlayerCar.Owner, "gifted");
+                AwardManager.Instance.UnlockAward(stage.PlayerCar.Owner, MotorHeatAwards.Gifted);
         }
 
         public override long CurrentScore
@@ -158,17 +158,17 @@ namespace MotorHeat.Logic.Mode.Sprint
             else if (lateralGap > GameGlobals.ExpertPassDistance)
             {
                 extraScore = GameGlobals.Score_CarPassed_Skilled;
-                AwardManager.Instance.IncAwardProgress(stage.PlayerCar.Owner, "skilled_driver");
+                AwardManager.Instance.IncAwardProgress(stage.PlayerCar.Owner, MotorHeatAwards.SkilledDriver);
             }
             else
             {
                 expertCount++;
                 // Checked for exactly 100, so ace_driver unlock is attempted once per run.
                 if (expertCount == GameGlobals.Award_AceDriver_ExpertCount)
-                    AwardManager.Instance.UnlockAward(stage.PlayerCar.Owner, "ace_driver");
+                    AwardManager.Instance.UnlockAward(stage.PlayerCar.Owner, MotorHeatAwards.AceDriver);
                 extraScore = GameGlobals.Score_CarPassed_Expert;
                 extraTime = GameGlobals.ExpertTimeBonus;
-                AwardManager.Instance.IncAwardProgress(stage.PlayerCar.Owner, "expert_driver");
+                AwardManager.Instance.IncAwardProgress(stage.PlayerCar.Owner, MotorHeatAwards.ExpertDriver);
             }
 
             // Example: an expert pass of 2000 at multiplier 1.5 and level multiplier 2 gives 6000.
@@ -181,14 +181,14 @@ namespace MotorHeat.Logic.Mode.Sprint
 
             Invoke(extraScore);
 
-            AwardManager.Instance.IncAwardProgress(stage.PlayerCar.Owner, "hello_willamette");
+            AwardManager.Instance.IncAwardProgress(stage.PlayerCar.Owner, MotorHeatAwards.HelloWillamete);
         }
 
         protected void Invoke(uint extraScore)
         {
             // Every score gain, not only passes, feeds billion_dollar_driver progress by its
             // amount.
-            AwardManager.Instance.IncAwardProgress(stage.PlayerCar.Owner, "billion_dollar_driver", extraScore);
+            AwardManager.Instance.IncAwardProgress(stage.PlayerCar.Owner, MotorHeatAwards.BillionDollarDriver, extraScore);
             if (OnScoreChanged != null)
                 OnScoreChanged(extraScore);
         }
